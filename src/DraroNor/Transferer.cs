@@ -1,0 +1,9 @@
+namespace DraroNor {
+
+    public class Transferer{
+
+
+
+    }
+    
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace VolumetricLines.Utils
+{
+    public static class TransformExtensionMethods
+    {
+        public static float GetGlobalUniformScaleForLineWidth(this Transform trans)
+        {
+            var localToGlobalScaleForWidth = trans.lossyScale;
+            // Averages the three world scale axes, e.g. (1, 2, 3) gives 2.
+            return (localToGlobalScaleForWidth.x + trans.lossyScale.y + trans.lossyScale.z) / 3.0f;
+        }
+    }
+}
