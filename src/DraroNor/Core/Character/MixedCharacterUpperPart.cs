@@ -1423,6 +1423,7 @@ namespace DraroNor.Core.Character
 			ref bool dragging, ref Vector3 draggingPosition, 
 			bool mirror)
 		{
+			Vector3 draggingBallLocalPositionToCharacter = Vector3.zero;
 			//No weapon, let hands alone
 			if (armWeapon == null)
 			{
@@ -1443,7 +1444,6 @@ namespace DraroNor.Core.Character
 				// character-local.
 				dragging = true;
 
-				Vector3 draggingBallLocalPositionToCharacter = Vector3.zero;
 				draggingBallLocalPositionToCharacter = character.transform.InverseTransformPoint(hand.transform.position);
 
                 // A polearm is held with both hands, so both arms lose gravity. The drag fix is

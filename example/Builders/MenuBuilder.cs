@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DraroNor.Example
+{
+    public static class MenuBuilder
+    {
+        public static void Register()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DraroNor.Example
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// SHELL: to be written.
+/// </summary>
+public class CrashFactory : CrashDealer
+{
+    public FactoryHumGroup fgroup;
+}

@@ -1,0 +1,9 @@
+namespace DraroNor.Core.Character
+{
+    /// <summary>
+    /// The owner of a MixedCharacter.
+    /// </summary>
+    public interface MCharacterListener
+    {
+    }
+}

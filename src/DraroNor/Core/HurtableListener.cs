@@ -1,0 +1,7 @@
+namespace DraroNor.Core
+{
+    public interface HurtableListener
+    {
+        void OnHpChanged(int hp);
+    }
+}

@@ -1,0 +1,9 @@
+namespace DraroNor.Core.Other
+{
+    /// <summary>
+    /// A seat that keeps a score (GamePlayer, AiPlayer).
+    /// </summary>
+    public interface ScoreHostPerson
+    {
+    }
+}

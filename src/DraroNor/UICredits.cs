@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace DraroNor
+{
+    /// <summary>
+    /// SHELL: to be written.
+    /// </summary>
+    public class UICredits : MonoBehaviour
+    {
+        public void Open() { }
+        public void Close() { }
+    }
+}

@@ -1,0 +1,137 @@
+// Stand-in for part of the Unity engine (UnityEngine rendering, animation and audio components), written for this project; not Unity's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Holds materials as plain values. material and sharedMaterial are the same object (the
+    /// first slot of materials); nothing is copied on read as Unity would.
+    /// </summary>
+    public class Renderer : Component
+    {
+        Material[] slots = Array.Empty<Material>();
+
+        public Material material
+        {
+            get => slots.Length > 0 ? slots[0] : null;
+            set
+            {
+                // A new array each time, so a copied renderer never shares slots with its original.
+                Material[] s = slots.Length == 0 ? new Material[1] : (Material[])slots.Clone();
+                s[0] = value;
+                slots = s;
+            }
+        }
+
+        public Material sharedMaterial
+        {
+            get => material;
+            set => material = value;
+        }
+
+        /// <summary>A copy of the array, as in Unity; setting stores a copy.</summary>
+        public Material[] materials
+        {
+            get => (Material[])slots.Clone();
+            set => slots = value == null ? Array.Empty<Material>() : (Material[])value.Clone();
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+        public Transform[] bones { get; set; }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+
+        /// <summary>Not Unity's (Unity has Material(Shader)): lets a host make an empty material.</summary>
+        public Material() { }
+
+        /// <summary>A new material with the source's colours.</summary>
+        public Material(Material source)
+        {
+            if (source == null) return;
+            foreach (KeyValuePair<string, Color> kv in source.colors)
+                colors[kv.Key] = kv.Value;
+        }
+
+        /// <summary>The "_Color" property.</summary>
+        public Color color
+        {
+            get => GetColor("_Color");
+            set => SetColor("_Color", value);
+        }
+
+        public void SetColor(string name, Color value) { colors[name] = value; }
+
+        /// <summary>The colour last set under name; (0, 0, 0, 0) if none was.</summary>
+        public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
+    }
+
+    public sealed class Mesh : Object
+    {
+        public Mesh() { }
+
+        public int subMeshCount { get; set; } = 1;
+
+        /// <summary>No geometry is kept: only the resulting sub-mesh count (one per instance unless merged).</summary>
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
+        {
+            subMeshCount = mergeSubMeshes ? 1 : combine.Length;
+        }
+    }
+
+    public struct CombineInstance
+    {
+        public Mesh mesh { get; set; }
+        public int subMeshIndex { get; set; }
+    }
+
+    public sealed class Shader : Object
+    {
+        static readonly HashSet<string> enabledKeywords = new HashSet<string>();
+
+        public static void EnableKeyword(string keyword) { enabledKeywords.Add(keyword); }
+        public static void DisableKeyword(string keyword) { enabledKeywords.Remove(keyword); }
+        public static bool IsKeywordEnabled(string keyword) => enabledKeywords.Contains(keyword);
+    }
+
+    /// <summary>Records the parameters set; no animation runs.</summary>
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
+        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+    }
+
+    /// <summary>Records playback state; no sound is made.</summary>
+    public class AudioSource : Behaviour
+    {
+        public float volume { get; set; } = 1f;
+        public AudioClip clip { get; set; }
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public sealed class AudioClip : Object
+    {
+    }
+}
