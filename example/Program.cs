@@ -1,9 +1,172 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using DraroNor.Core;
+
 namespace DraroNor.Example
 {
+    /// <summary>
+    /// Plays Unity's part: builds the project's scenes and prefabs, starts the menu scene and runs
+    /// frames at 60 a second. Each line of standard input is what the player does: the name of a
+    /// UI handler to click, "key Escape", "button Start2", "wait N" (seconds) or "quit". After each
+    /// line one line tells what the player would see.
+    /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
+            World.Start(Application.persistentDataPath);
+            BlockingCollection<string> lines = new BlockingCollection<string>();
+            Thread reader = new Thread(() =>
+            {
+                string l;
+                while ((l = Console.ReadLine()) != null)
+                {
+                    lines.Add(l);
+                }
+                lines.CompleteAdding();
+            });
+            reader.IsBackground = true;
+            reader.Start();
+
+            Stopwatch clock = Stopwatch.StartNew();
+            long frames = 0;
+            float waitLeft = 0;
+            bool report = false;
+            while (!Application.isQuitRequested)
+            {
+                if (waitLeft <= 0)
+                {
+                    if (report)
+                    {
+                        Console.WriteLine(Status());
+                        report = false;
+                    }
+                    string line;
+                    if (lines.TryTake(out line))
+                    {
+                        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                        if (words.Length == 0)
+                        {
+                            continue;
+                        }
+                        if (words[0] == "quit")
+                        {
+                            break;
+                        }
+                        waitLeft = Do(words);
+                        report = true;
+                    }
+                    else if (lines.IsCompleted)
+                    {
+                        break;
+                    }
+                }
+                EngineHost.RunFrame();
+                waitLeft -= EngineHost.FrameTime;
+                frames++;
+                int ahead = (int)(frames * EngineHost.FrameTime * 1000 - clock.ElapsedMilliseconds);
+                if (ahead > 0)
+                {
+                    Thread.Sleep(ahead);
+                }
+            }
+        }
+
+        /// <summary>Does what a line says; returns how long to let the game run before the next.</summary>
+        static float Do(string[] words)
+        {
+            switch (words[0])
+            {
+                case "wait":
+                    return float.Parse(words[1], CultureInfo.InvariantCulture);
+                case "key":
+                    Input.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    return 0;
+                case "button":
+                    Input.TapButton(words[1]);
+                    return 0;
+                default:
+                    Click(words[0]);
+                    return 0;
+            }
+        }
+
+        /// <summary>Calls the handler on the first live object that has it, UI scripts first.</summary>
+        static void Click(string handler)
+        {
+            List<MonoBehaviour> all = new List<MonoBehaviour>(EngineHost.Behaviours());
+            all.Sort((a, b) => IsUi(b).CompareTo(IsUi(a)));
+            foreach (MonoBehaviour b in all)
+            {
+                MethodInfo m = b.GetType().GetMethod(handler, Type.EmptyTypes);
+                if (m != null && b.gameObject.activeInHierarchy)
+                {
+                    m.Invoke(b, null);
+                    return;
+                }
+            }
+            Console.WriteLine("nothing to click: " + handler);
+        }
+
+        static bool IsUi(MonoBehaviour b)
+        {
+            return b.GetType().Name.StartsWith("GUI") || b.GetType().Name.StartsWith("UI");
+        }
+
+        /// <summary>The panels shown and, in a match, the round and each fighter.</summary>
+        static string Status()
+        {
+            List<string> panels = new List<string>();
+            foreach (MonoBehaviour b in EngineHost.Behaviours())
+            {
+                if (!b.GetType().Name.EndsWith("Hook") || !b.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                foreach (FieldInfo f in b.GetType().GetFields())
+                {
+                    GameObject go = f.GetValue(b) as GameObject ?? (f.GetValue(b) as Component)?.gameObject;
+                    if (go != null && go != b.gameObject && f.Name != "mainCanvas" && go.activeInHierarchy)
+                    {
+                        panels.Add(f.Name);
+                    }
+                }
+            }
+            string s = "panels: " + (panels.Count == 0 ? "none" : string.Join(", ", panels));
+            GameScene scene = GameScene.GetGameSceneSingleton();
+            if (scene == null || scene.gameManager == null)
+            {
+                return s;
+            }
+            if (scene.loadingPanel != null)
+            {
+                s += ", loading";
+            }
+            if (scene.scorePanel != null && scene.scorePanel.gameObject.activeInHierarchy)
+            {
+                s += ", scoreboard";
+            }
+            s += " | status " + scene.gameManager.GetGameStatus() + " arena " + scene.gameManager.GetCurrentSceneModuleCode();
+            foreach (GameObject p in GameObject.FindGameObjectsWithTag("Player"))
+            {
+                GamePlayer gp = p.GetComponent<GamePlayer>();
+                AiPlayer ai = p.GetComponent<AiPlayer>();
+                if (gp != null)
+                {
+                    s += " | seat " + gp.GetSiteCode() + " " + gp.GetType().Name + " hp " + gp.GetHp() + " kills " + gp.GetKilled() + " wins " + gp.GetWin();
+                }
+                else if (ai != null)
+                {
+                    s += " | seat " + ai.GetSiteCode() + " AiPlayer hp " + ai.GetHp() + " kills " + ai.GetKilled() + " wins " + ai.GetWin();
+                }
+            }
+            return s;
         }
     }
 }

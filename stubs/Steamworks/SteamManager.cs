@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>Initialized becomes true once any SteamManager component has woken in this process.</summary>
 public class SteamManager : MonoBehaviour
 {
-    static bool woken;
+    internal static bool woken;
 
     public static bool Initialized => woken;
 

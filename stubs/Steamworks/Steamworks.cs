@@ -24,6 +24,12 @@ namespace Steamworks
             return true;
         }
 
+        internal static void Clear()
+        {
+            set.Clear();
+            stored.Clear();
+        }
+
         /// <summary>achieved is true when the achievement was set and then stored.</summary>
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {

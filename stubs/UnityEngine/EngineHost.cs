@@ -82,6 +82,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The live behaviours, in the order they were added.</summary>
+        public static MonoBehaviour[] Behaviours()
+        {
+            return behaviours.ToArray();
+        }
+
         /// <summary>Physics does not run: a host sends a trigger to the behaviours of an object.</summary>
         public static void SendTriggerEnter(GameObject target, Collider other)
         {
@@ -112,6 +118,8 @@ namespace UnityEngine
             Input.Clear();
             Errors.Clear();
             Application.quitRequested = false;
+            SteamManager.woken = false;
+            Steamworks.SteamUserStats.Clear();
             Time.time = 0;
             fixedAccumulator = 0;
             inFrame = false;
