@@ -1,9 +1,20 @@
 using UnityEngine;
 
 /// <summary>
-/// SHELL: to be written.
+/// The factory arena's collapse: every stamper drops at once on each peer; the server crushes
+/// whoever is under one.
 /// </summary>
 public class CrashFactory : CrashDealer
 {
-    public FactoryHumGroup fgroup;
+	// Set by the FactoryHumGroup itself once it has attached under this dealer.
+	public FactoryHumGroup fgroup;
+
+	protected override void CrashStart()
+	{
+		foreach (FactoryHum hum in new FactoryHum[] { fgroup.hum1, fgroup.hum2, fgroup.hum3 }) {
+			if (hum != null) {
+				hum.ToStartHumDown_public ();
+			}
+		}
+	}
 }

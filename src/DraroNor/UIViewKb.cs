@@ -3,11 +3,18 @@ using UnityEngine;
 namespace DraroNor
 {
     /// <summary>
-    /// SHELL: to be written.
+    /// Keyboard controls view. Open shows it, Close hides it (also when already hidden).
     /// </summary>
     public class UIViewKb : MonoBehaviour
     {
-        public void Open() { }
-        public void Close() { }
+        public void Open()
+        {
+            gameObject.SetActive(true);
+        }
+
+        public void Close()
+        {
+            gameObject.SetActive(false);
+        }
     }
 }

@@ -215,9 +215,16 @@ namespace UnityEngine
         }
     }
 
+    public enum DepthTextureMode
+    {
+        None = 0,
+        Depth = 1,
+    }
+
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60f;
+        public DepthTextureMode depthTextureMode;
 
         /// <summary>The first enabled, active camera tagged MainCamera.</summary>
         public static Camera main

@@ -260,6 +260,7 @@ namespace UnityEngine
         public const float Rad2Deg = (float)(180.0 / Math.PI);
 
         public static float Abs(float f) => Math.Abs(f);
+        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 
         /// <summary>Rounds half to even, like Unity (System.Math.Round).</summary>
         public static int RoundToInt(float f) => (int)Math.Round(f);

@@ -5,16 +5,18 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// Holds materials as plain values. material and sharedMaterial are the same object (the
-    /// first slot of materials); nothing is copied on read as Unity would.
+    /// Holds materials as plain values. As in Unity, the first read of material or materials
+    /// gives this renderer its own copies of its materials (a copied renderer starts on the
+    /// original's); sharedMaterial reads the first slot without copying.
     /// </summary>
     public class Renderer : Component
     {
         Material[] slots = Array.Empty<Material>();
+        [NonSerialized] bool ownMaterials;
 
         public Material material
         {
-            get => slots.Length > 0 ? slots[0] : null;
+            get { OwnMaterials(); return sharedMaterial; }
             set
             {
                 // A new array each time, so a copied renderer never shares slots with its original.
@@ -26,15 +28,23 @@ namespace UnityEngine
 
         public Material sharedMaterial
         {
-            get => material;
+            get => slots.Length > 0 ? slots[0] : null;
             set => material = value;
         }
 
         /// <summary>A copy of the array, as in Unity; setting stores a copy.</summary>
         public Material[] materials
         {
-            get => (Material[])slots.Clone();
+            get { OwnMaterials(); return (Material[])slots.Clone(); }
             set => slots = value == null ? Array.Empty<Material>() : (Material[])value.Clone();
+        }
+
+        void OwnMaterials()
+        {
+            if (ownMaterials) return;
+            ownMaterials = true;
+            for (int i = 0; i < slots.Length; i++)
+                if (slots[i] != null) slots[i] = new Material(slots[i]);
         }
     }
 
@@ -72,6 +82,10 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { colors[name] = value; }
 
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+
         /// <summary>The colour last set under name; (0, 0, 0, 0) if none was.</summary>
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
     }
@@ -93,6 +107,17 @@ namespace UnityEngine
     {
         public Mesh mesh { get; set; }
         public int subMeshIndex { get; set; }
+    }
+
+    /// <summary>No pixels: image effects receive these in OnRenderImage, which the stand-in never sends.</summary>
+    public class RenderTexture : Object
+    {
+    }
+
+    public static class Graphics
+    {
+        /// <summary>Draws nothing.</summary>
+        public static void Blit(RenderTexture source, RenderTexture dest, Material mat) { }
     }
 
     public sealed class Shader : Object

@@ -58,6 +58,27 @@ namespace UnityEngine.UI
         }
     }
 
+    public class Selectable : UIBehaviour
+    {
+    }
+
+    public class Slider : Selectable
+    {
+        float sliderValue;
+
+        /// <summary>Kept within the default range 0..1, as in Unity.</summary>
+        public virtual float value
+        {
+            get => sliderValue;
+            set => sliderValue = Math.Clamp(value, 0f, 1f);
+        }
+    }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn;
+    }
+
     public class CanvasScaler : UIBehaviour
     {
     }

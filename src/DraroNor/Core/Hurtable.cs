@@ -3,7 +3,8 @@ using UnityEngine;
 namespace DraroNor.Core
 {
     /// <summary>
-    /// SHELL: to be written.
+    /// Takes the hits on a fighter body (or the tutorial dummy). Hits from its own seat and hits on
+    /// the dead do not land; a killing hit credits the attacker's seat.
     /// </summary>
     public class Hurtable : MonoBehaviour
     {
@@ -11,6 +12,33 @@ namespace DraroNor.Core
         public byte playerCode;
         public HurtableListener htListener;
 
-        public bool BeAttack(byte attackerCode, bool melee, float damage) { return false; }
+        /// <summary>
+        /// Returns whether the hit landed; callers play their effects only then. Seat 0 is a
+        /// hazard.
+        /// </summary>
+        public bool BeAttack(byte attackerCode, bool melee, float damage)
+        {
+            if (hp <= 0 || attackerCode == playerCode)
+            {
+                return false;
+            }
+
+            hp -= damage;
+
+            if (htListener != null)
+            {
+                htListener.OnHpChanged((int) hp);
+            }
+
+            if (hp <= 0)
+            {
+                GameScene scene = GameScene.GetGameSceneSingleton();
+                if (scene != null && scene.gameManager != null)
+                {
+                    scene.gameManager.SomeOneKillMe(attackerCode);
+                }
+            }
+            return true;
+        }
     }
 }
