@@ -107,7 +107,15 @@ namespace DraroNor.Example
                 MethodInfo m = b.GetType().GetMethod(handler, Type.EmptyTypes);
                 if (m != null && b.gameObject.activeInHierarchy)
                 {
-                    m.Invoke(b, null);
+                    try
+                    {
+                        m.Invoke(b, null);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        // As Unity's event system: the error is logged and the game goes on.
+                        Console.Error.WriteLine(e.InnerException);
+                    }
                     return;
                 }
             }
@@ -131,6 +139,10 @@ namespace DraroNor.Example
                 }
                 foreach (FieldInfo f in b.GetType().GetFields())
                 {
+                    if (!typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
+                    {
+                        continue;
+                    }
                     GameObject go = f.GetValue(b) as GameObject ?? (f.GetValue(b) as Component)?.gameObject;
                     if (go != null && go != b.gameObject && f.Name != "mainCanvas" && go.activeInHierarchy)
                     {

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.Networking;
 
@@ -15,7 +16,7 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         internal static readonly List<GameObject> live = new List<GameObject>();
-        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<Action> endOfFrame = new List<Action>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
@@ -85,7 +86,7 @@ namespace UnityEngine
         /// <summary>The live behaviours, in the order they were added.</summary>
         public static MonoBehaviour[] Behaviours()
         {
-            return behaviours.ToArray();
+            return behaviours.OfType<MonoBehaviour>().ToArray();
         }
 
         /// <summary>Physics does not run: a host sends a trigger to the behaviours of an object.</summary>
@@ -194,11 +195,11 @@ namespace UnityEngine
 
         internal static void Added(GameObject go, Component c)
         {
-            if (go.asset || !(c is MonoBehaviour))
+            if (go.asset || !(c is Behaviour))
             {
                 return;
             }
-            behaviours.Add((MonoBehaviour)c);
+            behaviours.Add((Behaviour)c);
             if (loading == null && go.activeInHierarchy)
             {
                 Awake(c);
@@ -216,7 +217,7 @@ namespace UnityEngine
                     live.Remove(x.owner);
                     foreach (Component c in x.owner.components)
                     {
-                        behaviours.Remove(c as MonoBehaviour);
+                        behaviours.Remove(c as Behaviour);
                     }
                 }
             }
@@ -323,7 +324,7 @@ namespace UnityEngine
             {
                 c.owner.components.Remove(c);
             }
-            behaviours.Remove(c as MonoBehaviour);
+            behaviours.Remove(c as Behaviour);
         }
 
         static void Flush()
@@ -404,14 +405,14 @@ namespace UnityEngine
             Console.Error.WriteLine(e);
         }
 
-        static bool Runs(MonoBehaviour b)
+        static bool Runs(Behaviour b)
         {
             return !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy;
         }
 
         static void Dispatch(string message)
         {
-            foreach (MonoBehaviour b in behaviours.ToArray())
+            foreach (Behaviour b in behaviours.ToArray())
             {
                 if (!Runs(b))
                 {
@@ -491,9 +492,9 @@ namespace UnityEngine
                 Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
                 copy.Attach(cc);
                 map[c] = cc;
-                if (!copy.asset && cc is MonoBehaviour)
+                if (!copy.asset && cc is Behaviour)
                 {
-                    behaviours.Add((MonoBehaviour)cc);
+                    behaviours.Add((Behaviour)cc);
                 }
             }
             foreach (Transform child in st.children)
@@ -512,7 +513,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly)
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly)
                     {
                         continue;
                     }
@@ -543,7 +544,7 @@ namespace UnityEngine
             {
                 return Serializable(t.GetGenericArguments()[0]);
             }
-            return t.IsValueType || t.IsSerializable;
+            return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static object MapValue(object v, Dictionary<object, object> map)
@@ -575,7 +576,7 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (!v.GetType().IsValueType && v.GetType().IsSerializable && v.GetType().Assembly != typeof(object).Assembly)
+            if (!v.GetType().IsValueType && v.GetType().IsDefined(typeof(SerializableAttribute), false) && v.GetType().Assembly != typeof(object).Assembly)
             {
                 object c = Activator.CreateInstance(v.GetType(), true);
                 CopyFields(v, c, map);

@@ -160,8 +160,14 @@ namespace UnityEngine
     {
         internal static bool quitRequested;
 
-        /// <summary>Settable by the host; by default a folder beside the program.</summary>
-        public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "persistent");
+        static string dataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
+
+        /// <summary>Settable by the host; by default a folder beside the program. It exists, as in Unity.</summary>
+        public static string persistentDataPath
+        {
+            get { Directory.CreateDirectory(dataPath); return dataPath; }
+            set { dataPath = value; }
+        }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; }
         public static bool isQuitRequested { get { return quitRequested; } }

@@ -53,14 +53,13 @@ namespace UnityEngine.Networking
 
     public class NetworkBehaviour : MonoBehaviour
     {
-        [NonSerialized] bool server, client, localPlayer, authority, hookGuard;
+        [NonSerialized] bool server, client, localPlayer, hookGuard;
         [NonSerialized] uint dirtyBits;
         [NonSerialized] internal object[] syncSnapshot;
 
         public bool isServer { get { return server; } }
         public bool isClient { get { return client; } }
         public bool isLocalPlayer { get { return localPlayer; } }
-        public bool hasAuthority { get { return authority; } }
 
         protected bool syncVarHookGuard
         {
@@ -104,7 +103,6 @@ namespace UnityEngine.Networking
             server = true;
             client = true;
             this.localPlayer = localPlayer;
-            authority = localPlayer;
         }
     }
 

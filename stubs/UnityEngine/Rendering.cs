@@ -82,9 +82,8 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { colors[name] = value; }
 
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-
-        public void SetFloat(string name, float value) { floats[name] = value; }
+        /// <summary>Read by shaders only, and no shader runs.</summary>
+        public void SetFloat(string name, float value) { }
 
         /// <summary>The colour last set under name; (0, 0, 0, 0) if none was.</summary>
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : default;
@@ -120,25 +119,18 @@ namespace UnityEngine
         public static void Blit(RenderTexture source, RenderTexture dest, Material mat) { }
     }
 
+    /// <summary>No shader runs: keywords are accepted and have no effect.</summary>
     public sealed class Shader : Object
     {
-        static readonly HashSet<string> enabledKeywords = new HashSet<string>();
-
-        public static void EnableKeyword(string keyword) { enabledKeywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { enabledKeywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) => enabledKeywords.Contains(keyword);
+        public static void EnableKeyword(string keyword) { }
+        public static void DisableKeyword(string keyword) { }
     }
 
-    /// <summary>Records the parameters set; no animation runs.</summary>
+    /// <summary>No animation runs: parameters are accepted and have no effect.</summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+        public void SetFloat(string name, float value) { }
+        public void SetBool(string name, bool value) { }
     }
 
     public sealed class Canvas : Behaviour
