@@ -11,6 +11,10 @@ public class CrashFactory : CrashDealer
 
 	protected override void CrashStart()
 	{
+		// The group attaches 3 s after its arena is built; a crash before that has no stampers to drive.
+		if (fgroup == null) {
+			return;
+		}
 		foreach (FactoryHum hum in new FactoryHum[] { fgroup.hum1, fgroup.hum2, fgroup.hum3 }) {
 			if (hum != null) {
 				hum.ToStartHumDown_public ();

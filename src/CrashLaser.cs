@@ -10,6 +10,10 @@ public class CrashLaser : CrashDealer
 
 	protected override void CrashStart()
 	{
+		// The group attaches 3 s after its arena is built; a crash before that has no lasers to drive.
+		if (fgroup == null) {
+			return;
+		}
 		// The group's own timeline would put its stop status (9) back every step, so it is halted
 		// and the beams are held on.
 		fgroup.enabled = false;

@@ -44,6 +44,7 @@ namespace DraroNor.Example
             cam.tag = "MainCamera";
             scene.mainCamera = cam.AddComponent<Camera>();
             cam.AddComponent<RPGCamera>();
+            cam.AddComponent<ARKeep>();
             cam.AddComponent<PostProcessingBehaviour>().profile = new PostProcessingProfile();
             GameObject crowd = Child(cam.transform, "Crowd");
             scene.bgmYeah = crowd.AddComponent<BGMCrowdYeah>();

@@ -20,6 +20,7 @@ namespace DraroNor.Example
 
             GameObject go = Child(arena, "Lasers", Vector3.zero);
             go.AddComponent<NetworkIdentity>();
+            go.AddComponent<VolumetricLineSettings>();
             LaserGroup lasers = go.AddComponent<LaserGroup>();
             lasers.sound = go.AddComponent<AudioSource>();
             lasers.startDelay = 5f;

@@ -32,6 +32,7 @@ namespace DraroNor.Example
             GameObject cam = new GameObject("Main Camera");
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
+            cam.AddComponent<ARKeep>();
             OutlineImageEffect outline = cam.AddComponent<OutlineImageEffect>();
             outline.outlineMaterial = new Material();
             cam.AddComponent<OutlineCamera>().outlines = new OutlineImageEffect[] { outline };

@@ -286,11 +286,11 @@ namespace UnityEngine
                     return;
                 }
             }
-            if (!go.asset)
-            {
-                NetworkServer.Destroying(go);
-            }
             Transform[] all = go.GetComponentsInChildren<Transform>(true);
+            foreach (Transform t in all)
+            {
+                NetworkServer.Destroying(t.owner);
+            }
             foreach (Transform t in all)
             {
                 foreach (Component c in t.owner.components.ToArray())

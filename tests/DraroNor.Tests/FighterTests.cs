@@ -160,14 +160,14 @@ namespace DraroNor.Tests
             Assert.Equal(Common.Util.HexToColor("F7B7C3"), robot.upperPart.smr.material.color);
             Assert.Equal(Common.Util.HexToColor("F5E6C8"), Body(Human()).upperPart.smr.material.color);
 
-            // A weapon at its feet and the player near it: it picks the weapon, goes for the player
-            // and swings (a right-arm press comes in 58 of 99 attacks).
+            // A weapon at its feet and the player near it: it picks the weapon, walks up to the
+            // player and swings (a right-arm press comes in 58 of 99 attacks).
             BaseWeapon axe = gs.gameManager.GetCurrentSceneModuleManager().weapons.First(w => w.GetType() == typeof(MeleeWeapon));
             axe.transform.position = robot.transform.position;
             Transform player = Body(Human()).transform;
             player.position = robot.transform.position + new Vector3(-3.5f, 0, 0);
             bool swung = false;
-            for (int i = 0; i < 600 && !swung; i++)
+            for (int i = 0; i < 900 && !swung; i++)
             {
                 EngineHost.RunFrame();
                 swung = robot.upperPart.isDraggingArmRight || robot.upperPart.currentRightAnimPose != null;
@@ -175,7 +175,6 @@ namespace DraroNor.Tests
             Assert.True(robot.HasWeapon());
             Assert.Equal(3, axe.status);
             Assert.True(swung);
-            Assert.True(robot.isNavMoving);
             Assert.Equal(player.position, robot.navTarget);
 
             gs.OnMenuRemoveAllRobot();

@@ -260,6 +260,18 @@ namespace DraroNor.Tests
         }
 
         [Fact]
+        public void WindowKeeps16To9_WidthWins()
+        {
+            StartMenu(TestSetup.NewDataFolder());
+            Screen.SetResolution(1280, 600, false);
+            EngineHost.RunFrame();
+            Assert.Equal(720, Screen.height);
+            Screen.SetResolution(1280, 900, false);
+            EngineHost.RunFrame();
+            Assert.Equal(1600, Screen.width);
+        }
+
+        [Fact]
         public void Lan_CancelStopsListening()
         {
             GUIMainHook g = StartMenu(TestSetup.NewDataFolder());
