@@ -74,6 +74,11 @@ namespace DraroNor.Example
             List<BaseWeapon> weapons = new List<BaseWeapon>();
             Place(weapons, WeaponBuilder.Add<MeleeWeapon>(arena.transform, 1, new Vector3(-3f, 0f, 0f)), 1);
             Place(weapons, WeaponBuilder.Add<ThrowWeapon>(arena.transform, 2, new Vector3(3f, 0f, 0f)), 1);
+            if (code == 3)
+            {
+                // The laser arena has a laser sword too.
+                Place(weapons, WeaponBuilder.Add<LaserSword>(arena.transform, 5, new Vector3(0f, 0f, -4f)), 1);
+            }
             GameObject rack = Child(arena, "Rack", new Vector3(0f, 0f, 4f));
             DynamicPropGroup group = rack.AddComponent<DynamicPropGroup>();
             group.identifier = 1;

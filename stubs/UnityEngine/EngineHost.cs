@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class EngineHost
     {
-        public static float FrameTime = 1f / 60f;
+        public const float FrameTime = 1f / 60f;
         /// <summary>Exceptions the game threw inside engine callbacks; Unity logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -58,7 +58,6 @@ namespace UnityEngine
         {
             inFrame = true;
             Input.BeginFrame();
-            Time.time += FrameTime;
             fixedAccumulator += FrameTime;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
             {
@@ -121,7 +120,6 @@ namespace UnityEngine
             Application.quitRequested = false;
             SteamManager.woken = false;
             Steamworks.SteamUserStats.Clear();
-            Time.time = 0;
             fixedAccumulator = 0;
             inFrame = false;
         }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float time { get; internal set; }
     }
 
     public enum KeyCode
