@@ -42,7 +42,6 @@ namespace UnityEngine
         }
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -320,12 +319,10 @@ namespace UnityEngine
         public float width { get; set; }
     }
 
-    /// <summary>Seedable random numbers backed by System.Random.</summary>
+    /// <summary>Random numbers backed by System.Random.</summary>
     public static class Random
     {
-        static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        static readonly System.Random rng = new System.Random();
 
         /// <summary>Integer in [min, max); min when the two are equal; (max, min] when min is larger.</summary>
         public static int Range(int min, int max)
