@@ -50,9 +50,9 @@ namespace DraroNor.Example
             module.startPosition = new Transform[4];
             for (int i = 0; i < 4; i++)
             {
-                module.startPosition[i] = Child(arena, "Start" + (i + 1), new Vector3(i % 2 == 0 ? -6f : 6f, 0f, i < 2 ? -3f : 3f)).transform;
+                module.startPosition[i] = World.Child(arena.transform, "Start" + (i + 1), new Vector3(i % 2 == 0 ? -6f : 6f, 0f, i < 2 ? -3f : 3f)).transform;
             }
-            module.lightsGroup = Child(arena, "Lights", new Vector3(0f, 10f, 0f));
+            module.lightsGroup = World.Child(arena.transform, "Lights", new Vector3(0f, 10f, 0f));
 
             if (code == 3)
             {
@@ -64,10 +64,7 @@ namespace DraroNor.Example
             }
             else
             {
-                CrashDealer crash = arena.AddComponent<CrashDealer>();
-                crash.crashingTimeCountKill = 3f;
-                crash.crashingTimeCountMax = 5f;
-                module.crashDealer = crash;
+                AddCrash<CrashDealer>(arena, module);
             }
 
             // Two weapons lie loose; two stand in the rack, which is prop group 1.
@@ -79,7 +76,7 @@ namespace DraroNor.Example
                 // The laser arena has a laser sword too.
                 Place(weapons, WeaponBuilder.Add<LaserSword>(arena.transform, 5, new Vector3(0f, 0f, -4f)), 1);
             }
-            GameObject rack = Child(arena, "Rack", new Vector3(0f, 0f, 4f));
+            GameObject rack = World.Child(arena.transform, "Rack", new Vector3(0f, 0f, 4f));
             DynamicPropGroup group = rack.AddComponent<DynamicPropGroup>();
             group.identifier = 1;
             Place(weapons, WeaponBuilder.Add<PolearmWeapon>(rack.transform, 3, new Vector3(-0.5f, 1f, 0f)), 2);
@@ -88,6 +85,16 @@ namespace DraroNor.Example
             module.propGroups = new DynamicPropGroup[] { group };
             module.weapons = weapons.ToArray();
             return arena;
+        }
+
+        /// <summary>The arena's crash: everyone killed at 3 s, the round over at 5 s.</summary>
+        public static T AddCrash<T>(GameObject arena, SceneModuleManager module) where T : CrashDealer
+        {
+            T crash = arena.AddComponent<T>();
+            crash.crashingTimeCountKill = 3f;
+            crash.crashingTimeCountMax = 5f;
+            module.crashDealer = crash;
+            return crash;
         }
 
         /// <summary>A weapon the builder gave (none yet while it gives none), loose (1) or placed
@@ -102,14 +109,6 @@ namespace DraroNor.Example
             w.crashPosition = w.transform.position + new Vector3(0f, -1f, -1f);
             w.crashRotation = new Vector3(0f, 0f, 90f);
             weapons.Add(w);
-        }
-
-        static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            go.transform.localPosition = localPosition;
-            return go;
         }
     }
 }

@@ -60,13 +60,6 @@ namespace DraroNor.Example
             return go;
         }
 
-        static GameObject Child(string name, Transform parent, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent;
-            go.transform.localPosition = localPosition;
-            return go;
-        }
 
         /// <summary>A fighter body, feet at the root; the upper body's sizes follow the constants
         /// of MixedCharacterUpperPart (clavicle at 1.64, shoulders 0.51 apart from the middle).</summary>
@@ -93,15 +86,15 @@ namespace DraroNor.Example
 
             // Lower part: the factory skins the belt onto this armature and drops the mesh.
             MixedCharacterPrefab mp = root.AddComponent<MixedCharacterPrefab>();
-            mp.lowerPartSkeleton = Child("LowerPart", root.transform, Vector3.zero);
+            mp.lowerPartSkeleton = World.Child(root.transform, "LowerPart", Vector3.zero);
             mc.lowPartAnimator = mp.lowerPartSkeleton.AddComponent<Animator>();
-            mp.lowerPartArmature = Child("Armature", mp.lowerPartSkeleton.transform, Vector3.zero);
-            Transform hips = Child("Hips", mp.lowerPartArmature.transform, new Vector3(0, 0.9f, 0)).transform;
-            mp.lowerPartMesh = Child("LowerMesh", mp.lowerPartSkeleton.transform, Vector3.zero);
+            mp.lowerPartArmature = World.Child(mp.lowerPartSkeleton.transform, "Armature", Vector3.zero);
+            Transform hips = World.Child(mp.lowerPartArmature.transform, "Hips", new Vector3(0, 0.9f, 0)).transform;
+            mp.lowerPartMesh = World.Child(mp.lowerPartSkeleton.transform, "LowerMesh", Vector3.zero);
             Skin(mp.lowerPartMesh, 1, hips);
 
             // Upper part: spine, two arms of four bodies each, hands and fists.
-            GameObject upper = Child("UpperPart", root.transform, new Vector3(0, 1.2f, 0));
+            GameObject upper = World.Child(root.transform, "UpperPart", new Vector3(0, 1.2f, 0));
             MixedCharacterUpperPart up = upper.AddComponent<MixedCharacterUpperPart>();
             mc.upperPart = up;
             up.upperRoot = upper.AddComponent<Rigidbody>();
@@ -112,22 +105,22 @@ namespace DraroNor.Example
             Rigidbody[] right = Arm("Right", up, 0.51f);
             up.shoulderLeft = left[0]; up.upperArmLeft = left[1]; up.elbowLeft = left[2]; up.lowerArmLeft = left[3];
             up.shoulderRight = right[0]; up.upperArmRight = right[1]; up.elbowRight = right[2]; up.lowerArmRight = right[3];
-            up.handLeft = Child("HandLeft", up.lowerArmLeft.transform, new Vector3(0, -0.5f, 0));
-            up.handRight = Child("HandRight", up.lowerArmRight.transform, new Vector3(0, -0.5f, 0));
+            up.handLeft = World.Child(up.lowerArmLeft.transform, "HandLeft", new Vector3(0, -0.5f, 0));
+            up.handRight = World.Child(up.lowerArmRight.transform, "HandRight", new Vector3(0, -0.5f, 0));
             up.fistLeft = Fist("FistLeft", up.handLeft.transform);
             up.fistRight = Fist("FistRight", up.handRight.transform);
 
-            GameObject faces = Child("Emojis", upper.transform, new Vector3(0, 0.75f, 0.3f));
+            GameObject faces = World.Child(upper.transform, "Emojis", new Vector3(0, 0.75f, 0.3f));
             MixedEmojis emojis = faces.AddComponent<MixedEmojis>();
             mc.emojis = emojis;
-            emojis.normalFace = Child("NormalFace", faces.transform, Vector3.zero);
-            emojis.normalOnHit = Child("NormalOnHit", faces.transform, Vector3.zero);
-            emojis.littleHurt = Child("LittleHurt", faces.transform, Vector3.zero);
-            emojis.littleOnHit = Child("LittleOnHit", faces.transform, Vector3.zero);
-            emojis.midHurt = Child("MidHurt", faces.transform, Vector3.zero);
-            emojis.midOnHit = Child("MidOnHit", faces.transform, Vector3.zero);
-            emojis.dyingFace = Child("DyingFace", faces.transform, Vector3.zero);
-            emojis.dyingOnhit = Child("DyingOnHit", faces.transform, Vector3.zero);
+            emojis.normalFace = World.Child(faces.transform, "NormalFace", Vector3.zero);
+            emojis.normalOnHit = World.Child(faces.transform, "NormalOnHit", Vector3.zero);
+            emojis.littleHurt = World.Child(faces.transform, "LittleHurt", Vector3.zero);
+            emojis.littleOnHit = World.Child(faces.transform, "LittleOnHit", Vector3.zero);
+            emojis.midHurt = World.Child(faces.transform, "MidHurt", Vector3.zero);
+            emojis.midOnHit = World.Child(faces.transform, "MidOnHit", Vector3.zero);
+            emojis.dyingFace = World.Child(faces.transform, "DyingFace", Vector3.zero);
+            emojis.dyingOnhit = World.Child(faces.transform, "DyingOnHit", Vector3.zero);
             return root;
         }
 
@@ -140,7 +133,7 @@ namespace DraroNor.Example
             Rigidbody last = up.upperRoot;
             for (int i = 0; i < 4; i++)
             {
-                GameObject go = Child(names[i] + side, last.transform, at[i]);
+                GameObject go = World.Child(last.transform, names[i] + side, at[i]);
                 arm[i] = go.AddComponent<Rigidbody>();
                 go.AddComponent<CharacterJoint>().connectedBody = last;
                 last = arm[i];
@@ -151,11 +144,11 @@ namespace DraroNor.Example
         /// <summary>A fist: its own body is the drag point; its hit box is off until dragged.</summary>
         static MixedCharacterFist Fist(string name, Transform hand)
         {
-            GameObject go = Child(name, hand, Vector3.zero);
+            GameObject go = World.Child(hand, name, Vector3.zero);
             MixedCharacterFist fist = go.AddComponent<MixedCharacterFist>();
             fist.draggingPoint = go.AddComponent<Rigidbody>();
-            fist.draggingBall = Child("Ball", go.transform, Vector3.zero);
-            GameObject box = Child("CBox", go.transform, Vector3.zero);
+            fist.draggingBall = World.Child(go.transform, "Ball", Vector3.zero);
+            GameObject box = World.Child(go.transform, "CBox", Vector3.zero);
             BoxCollider collider = box.AddComponent<BoxCollider>();
             collider.size = new Vector3(0.2f, 0.2f, 0.2f);
             collider.enabled = false;
@@ -185,8 +178,8 @@ namespace DraroNor.Example
         static GameObject Belt(string name)
         {
             GameObject root = new GameObject(name);
-            Transform hips = Child("Hips", root.transform, new Vector3(0, 0.9f, 0)).transform;
-            Skin(Child("BeltMesh", root.transform, Vector3.zero), 2, hips);
+            Transform hips = World.Child(root.transform, "Hips", new Vector3(0, 0.9f, 0)).transform;
+            Skin(World.Child(root.transform, "BeltMesh", Vector3.zero), 2, hips);
             return root;
         }
 

@@ -46,12 +46,12 @@ namespace DraroNor.Example
             cam.AddComponent<RPGCamera>();
             cam.AddComponent<ARKeep>();
             cam.AddComponent<PostProcessingBehaviour>().profile = new PostProcessingProfile();
-            GameObject crowd = Child(cam.transform, "Crowd");
+            GameObject crowd = World.Child(cam.transform, "Crowd", Vector3.zero);
             scene.bgmYeah = crowd.AddComponent<BGMCrowdYeah>();
             scene.bgmYeah.yeahSound = crowd.AddComponent<AudioSource>();
             cam.AddComponent<OutlineCamera>().outlines = new OutlineImageEffect[]
             {
-                Outline(cam), Outline(Child(cam.transform, "OutlineLayer2")), Outline(Child(cam.transform, "OutlineLayer3"))
+                Outline(cam), Outline(World.Child(cam.transform, "OutlineLayer2", Vector3.zero)), Outline(World.Child(cam.transform, "OutlineLayer3", Vector3.zero))
             };
 
             GameObject loading = MenuBuilder.UiObject("LoadingScreen", null);
@@ -69,7 +69,7 @@ namespace DraroNor.Example
         {
             GameObject go = new GameObject("ScorePanel");
             ScorePanel panel = go.AddComponent<ScorePanel>();
-            GameObject cam = Child(go.transform, "ScoreCamera");
+            GameObject cam = World.Child(go.transform, "ScoreCamera", Vector3.zero);
             cam.transform.localPosition = new Vector3(0f, 1.5f, -6f);
             panel.scoreCamera = cam.AddComponent<Camera>();
             panel.outline = Outline(cam);
@@ -80,7 +80,7 @@ namespace DraroNor.Example
             panel.labels = new GUIScoreLabel[4];
             for (int i = 0; i < 4; i++)
             {
-                panel.stands[i] = Child(go.transform, "Stand" + (i + 1)).transform;
+                panel.stands[i] = World.Child(go.transform, "Stand" + (i + 1), Vector3.zero).transform;
                 panel.stands[i].localPosition = new Vector3(-3f + 2f * i, 0f, 0f);
                 GameObject label = MenuBuilder.UiObject("ScoreLabel" + (i + 1), canvas.transform);
                 GUIScoreLabel l = label.AddComponent<GUIScoreLabel>();
@@ -132,14 +132,6 @@ namespace DraroNor.Example
             OutlineImageEffect outline = cam.AddComponent<OutlineImageEffect>();
             outline.outlineMaterial = new Material();
             return outline;
-        }
-
-        static GameObject Child(Transform parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent;
-            go.transform.localPosition = Vector3.zero;
-            return go;
         }
     }
 }

@@ -13,12 +13,9 @@ namespace DraroNor.Example
         /// every few seconds; on the crash they all stay on.</summary>
         public static void AddLasers(GameObject arena, SceneModuleManager module)
         {
-            CrashLaser crash = arena.AddComponent<CrashLaser>();
-            crash.crashingTimeCountKill = 3f;
-            crash.crashingTimeCountMax = 5f;
-            module.crashDealer = crash;
+            ArenaBuilder.AddCrash<CrashLaser>(arena, module);
 
-            GameObject go = Child(arena, "Lasers", Vector3.zero);
+            GameObject go = World.Child(arena.transform, "Lasers", Vector3.zero);
             go.AddComponent<NetworkIdentity>();
             go.AddComponent<VolumetricLineSettings>();
             LaserGroup lasers = go.AddComponent<LaserGroup>();
@@ -30,9 +27,9 @@ namespace DraroNor.Example
             for (int i = 0; i < 4; i++)
             {
                 Vector3 at = new Vector3(-4.5f + 3f * i, 0f, 0f);
-                shadows[i] = Child(go, "Shadow" + (i + 1), at);
-                beams[i] = Child(go, "Laser" + (i + 1), at + new Vector3(0f, 1f, 0f));
-                blocks[i] = Child(go, "KillBlock" + (i + 1), at + new Vector3(0f, 1f, 0f));
+                shadows[i] = World.Child(go.transform, "Shadow" + (i + 1), at);
+                beams[i] = World.Child(go.transform, "Laser" + (i + 1), at + new Vector3(0f, 1f, 0f));
+                blocks[i] = World.Child(go.transform, "KillBlock" + (i + 1), at + new Vector3(0f, 1f, 0f));
                 blocks[i].AddComponent<BoxCollider>().size = new Vector3(0.5f, 2f, 20f);
                 blocks[i].AddComponent<KillBlock>();
                 shadows[i].SetActive(false);
@@ -48,12 +45,9 @@ namespace DraroNor.Example
         /// and an electric fence.</summary>
         public static void AddFactory(GameObject arena, SceneModuleManager module)
         {
-            CrashFactory crash = arena.AddComponent<CrashFactory>();
-            crash.crashingTimeCountKill = 3f;
-            crash.crashingTimeCountMax = 5f;
-            module.crashDealer = crash;
+            ArenaBuilder.AddCrash<CrashFactory>(arena, module);
 
-            GameObject go = Child(arena, "Stampers", Vector3.zero);
+            GameObject go = World.Child(arena.transform, "Stampers", Vector3.zero);
             go.AddComponent<NetworkIdentity>();
             FactoryHumGroup group = go.AddComponent<FactoryHumGroup>();
             group.hum1 = Stamper(group, new Vector3(-5f, 6f, 0f));
@@ -62,14 +56,14 @@ namespace DraroNor.Example
 
             for (int i = 0; i < 2; i++)
             {
-                Child(arena, "Fan" + (i + 1), new Vector3(-8f + 16f * i, 4f, 8f)).AddComponent<Fans>().startFans = true;
+                World.Child(arena.transform, "Fan" + (i + 1), new Vector3(-8f + 16f * i, 4f, 8f)).AddComponent<Fans>().startFans = true;
             }
 
-            GameObject pit = Child(arena, "KillBlock", new Vector3(0f, -5f, 0f));
+            GameObject pit = World.Child(arena.transform, "KillBlock", new Vector3(0f, -5f, 0f));
             pit.AddComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
             pit.AddComponent<KillBlock>();
 
-            GameObject fence = Child(arena, "ElecBlock", new Vector3(0f, 1f, -8f));
+            GameObject fence = World.Child(arena.transform, "ElecBlock", new Vector3(0f, 1f, -8f));
             fence.AddComponent<BoxCollider>().size = new Vector3(16f, 2f, 0.5f);
             ElecBlock elec = fence.AddComponent<ElecBlock>();
             elec.sound = fence.AddComponent<AudioSource>();
@@ -85,7 +79,7 @@ namespace DraroNor.Example
         /// floor in FactoryHum.HUMDOWN_TIME and rising in HUMUP_TIME; its box is the crush zone.</summary>
         static FactoryHum Stamper(FactoryHumGroup group, Vector3 at)
         {
-            GameObject go = Child(group.gameObject, "Stamper", at);
+            GameObject go = World.Child(group.gameObject.transform, "Stamper", at);
             go.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
             FactoryHum hum = go.AddComponent<FactoryHum>();
             hum.fGroup = group;
@@ -98,17 +92,9 @@ namespace DraroNor.Example
             hum.sound = go.AddComponent<AudioSource>();
             hum.bCollider = go.AddComponent<BoxCollider>();
             hum.bCollider.size = new Vector3(3f, 4f, 4f);
-            hum.shadow = Child(group.gameObject, "StamperShadow", new Vector3(at.x, 0.05f, at.z));
+            hum.shadow = World.Child(group.gameObject.transform, "StamperShadow", new Vector3(at.x, 0.05f, at.z));
             hum.shadow.SetActive(false);
             return hum;
-        }
-
-        static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            go.transform.localPosition = localPosition;
-            return go;
         }
     }
 }

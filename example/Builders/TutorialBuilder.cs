@@ -35,10 +35,10 @@ namespace DraroNor.Example
         {
             GameObject go = new GameObject("GUI_Tutorials");
             GUITutorialsHook hook = go.AddComponent<GUITutorialsHook>();
-            hook.stepMove = Child(go, "StepMove", Vector3.zero);
-            hook.stepThrowBox = Child(go, "StepThrowBox", Vector3.zero);
-            hook.stepTakeAxe = Child(go, "StepTakeAxe", Vector3.zero);
-            hook.stepClose = Child(go, "StepClose", Vector3.zero);
+            hook.stepMove = World.Child(go.transform, "StepMove", Vector3.zero);
+            hook.stepThrowBox = World.Child(go.transform, "StepThrowBox", Vector3.zero);
+            hook.stepTakeAxe = World.Child(go.transform, "StepTakeAxe", Vector3.zero);
+            hook.stepClose = World.Child(go.transform, "StepClose", Vector3.zero);
             foreach (GameObject step in new[] { hook.stepMove, hook.stepThrowBox, hook.stepTakeAxe, hook.stepClose })
             {
                 step.SetActive(false);
@@ -55,35 +55,35 @@ namespace DraroNor.Example
             module.cameraRotation = new Vector3(45f, 0f, 0f);
             module.cameraHorizontalMin = -8f;
             module.cameraHorizontalMax = 8f;
-            module.lightsGroup = Child(go, "Lights", Vector3.zero);
+            module.lightsGroup = World.Child(go.transform, "Lights", Vector3.zero);
             module.startPosition = new Transform[4];
             for (int i = 0; i < 4; i++)
             {
-                module.startPosition[i] = Child(go, "Start" + (i + 1), new Vector3(-6f + 4f * i, 0f, -6f)).transform;
+                module.startPosition[i] = World.Child(go.transform, "Start" + (i + 1), new Vector3(-6f + 4f * i, 0f, -6f)).transform;
             }
             module.propGroups = new DynamicPropGroup[0];
 
             TutorialsMode mode = go.AddComponent<TutorialsMode>();
-            GameObject center = Child(go, "Center", Vector3.zero);
+            GameObject center = World.Child(go.transform, "Center", Vector3.zero);
             mode.center = Flash(center);
             center.AddComponent<BoxCollider>().size = new Vector3(3f, 2f, 3f);
             mode.centerArea = center.AddComponent<TutorialCenterArea>();
 
             mode.boxWeapon = WeaponBuilder.Add<ThrowWeapon>(go.transform, 1, new Vector3(-4f, 0.5f, 2f));
-            mode.box = Flash(Child(mode.boxWeapon.gameObject, "Highlight", Vector3.zero));
+            mode.box = Flash(World.Child(mode.boxWeapon.gameObject.transform, "Highlight", Vector3.zero));
             mode.axeWeapon = WeaponBuilder.Add<MeleeWeapon>(go.transform, 2, new Vector3(4f, 0.5f, 2f));
-            mode.axe = Flash(Child(mode.axeWeapon.gameObject, "Highlight", Vector3.zero));
+            mode.axe = Flash(World.Child(mode.axeWeapon.gameObject.transform, "Highlight", Vector3.zero));
             module.weapons = new BaseWeapon[] { mode.boxWeapon, mode.axeWeapon };
 
-            GameObject man = Child(go, "Dummy", new Vector3(0f, 0f, 6f));
+            GameObject man = World.Child(go.transform, "Dummy", new Vector3(0f, 0f, 6f));
             man.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
             mode.manHp = man.AddComponent<Hurtable>();
             mode.manHp.hp = 300f;
             mode.man = man.AddComponent<TFlashMan>();
-            mode.man.mrHead = Renderer(Child(man, "Head", new Vector3(0f, 1.8f, 0f)));
-            mode.man.mrBd = Renderer(Child(man, "Body", new Vector3(0f, 1.2f, 0f)));
-            mode.man.mrStick = Renderer(Child(man, "Stick", new Vector3(0f, 0.5f, 0f)));
-            mode.man.mrStub = Renderer(Child(man, "Stub", Vector3.zero));
+            mode.man.mrHead = Renderer(World.Child(man.transform, "Head", new Vector3(0f, 1.8f, 0f)));
+            mode.man.mrBd = Renderer(World.Child(man.transform, "Body", new Vector3(0f, 1.2f, 0f)));
+            mode.man.mrStick = Renderer(World.Child(man.transform, "Stick", new Vector3(0f, 0.5f, 0f)));
+            mode.man.mrStub = Renderer(World.Child(man.transform, "Stub", Vector3.zero));
             mode.man.cMaxInt = 128;
             mode.man.increaseGap = 0.1f;
             mode.man.increaseGapTimecount = 0.05f;
@@ -105,14 +105,6 @@ namespace DraroNor.Example
             MeshRenderer mr = go.AddComponent<MeshRenderer>();
             mr.sharedMaterial = new Material();
             return mr;
-        }
-
-        static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            go.transform.localPosition = localPosition;
-            return go;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace DraroNor.Example
         /// is off until the weapon is held or thrown.</summary>
         public static T Add<T>(Transform parent, int identifier, Vector3 localPosition) where T : BaseWeapon
         {
-            GameObject go = Child(typeof(T).Name + identifier, parent, localPosition);
+            GameObject go = World.Child(parent, typeof(T).Name + identifier, localPosition);
             go.layer = BaseWeapon.LAYER_NO_COLLISION_PROPS;
             T w = go.AddComponent<T>();
             w.identifier = identifier;
@@ -22,11 +22,11 @@ namespace DraroNor.Example
             w.pickRange = 2f;
             w.draggingPoint = go.AddComponent<Rigidbody>();
             w.shell = go.AddComponent<BoxCollider>();
-            w.draggingBall = Child("Ball", go.transform, new Vector3(0, 0.3f, 0));
-            w.mixedPhysicalPart = Child("Physical", go.transform, Vector3.zero);
+            w.draggingBall = World.Child(go.transform, "Ball", new Vector3(0, 0.3f, 0));
+            w.mixedPhysicalPart = World.Child(go.transform, "Physical", Vector3.zero);
             w.mixedPhysicalPart.AddComponent<BoxCollider>().enabled = false;
 
-            GameObject box = Child("CBox", go.transform, new Vector3(0, 0.5f, 0));
+            GameObject box = World.Child(go.transform, "CBox", new Vector3(0, 0.5f, 0));
             box.AddComponent<BoxCollider>();
             // A throw weapon is carried over the head; the others sit in the right hand.
             if (w is ThrowWeapon)
@@ -56,18 +56,10 @@ namespace DraroNor.Example
             }
             if (w is LaserSword sword)
             {
-                sword.swordpart = Child("Blade", go.transform, new Vector3(0, 1f, 0));
+                sword.swordpart = World.Child(go.transform, "Blade", new Vector3(0, 1f, 0));
                 sword.swordpart.SetActive(false);
             }
             return w;
-        }
-
-        static GameObject Child(string name, Transform parent, Vector3 localPosition)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent;
-            go.transform.localPosition = localPosition;
-            return go;
         }
     }
 }

@@ -29,5 +29,14 @@ namespace DraroNor.Example
             Register();
             UnityEngine.SceneManagement.SceneManager.LoadScene(MenuScene);
         }
+
+        /// <summary>A blank object under parent, at a local position.</summary>
+        public static GameObject Child(Transform parent, string name, Vector3 localPosition)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent;
+            go.transform.localPosition = localPosition;
+            return go;
+        }
     }
 }
