@@ -148,10 +148,10 @@ public class Ai : MonoBehaviour {
                 if (target_w_distance <= Ai.WEAPON_VERY_NEAR) {
                     decide_pick ();
                 }else if(target_w_distance <= Ai.WEAPON_NORM_NEAR) {
-                    // Random.Range(1, 100) gives 1–99, so r >= 90 is 10 of 99 outcomes (about
-                    // 10%). In the next band, r >= 25 is 75 of 99 (about 76%).
+                    // Random.Range(1, 100) gives 1–99, so r >= 10 is 90 of 99 outcomes (about
+                    // 91%). In the next band, r >= 25 is 75 of 99 (about 76%).
                     int r = UnityEngine.Random.Range (1, 100);
-                    if (r >= 90) {
+                    if (r >= 10) {
                         MoveTo(target_w.transform);
                     } else {
                         Decide_AshasWeapon (t2);

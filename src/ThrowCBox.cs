@@ -42,6 +42,7 @@ public class ThrowCBox : MeleeCBox
 
                     sound.Stop();
                     sound.clip = sound_1_player;
+                    sound.volume = DraroNor.PlayerSetting.GetSettings().effectSound / 100f;
                     sound.Play();
 
                     DraroNor.Core.Character.MixedCharacter character = ch.gameObject.GetComponent<DraroNor.Core.Character.MixedCharacter>();

@@ -104,6 +104,7 @@ namespace DraroNor
 
         public void OnMenuStartTutorial()
         {
+            if(ignoreAll) {return;}
             mainListener.OnPlayMenuSound();
             
             // Set before handing off so that Escape and the other start buttons are ignored while

@@ -136,6 +136,10 @@ namespace DraroNor.Tests
             EngineHost.RunSeconds(0.1f);
             Assert.True(body.upperPart.IsCurrentThrowWeaponOn());
             Assert.Equal(1, axe.status);
+            // Both arms hold it up, the right shoulder mirroring the left.
+            Vector3 left = body.upperPart.shoulderLeft.transform.localEulerAngles, right = body.upperPart.shoulderRight.transform.localEulerAngles;
+            Assert.Equal(360f - left.y, right.y, 2);
+            Assert.Equal(360f - left.z, right.z, 2);
 
             Input.TapButton("Weapon");
             EngineHost.RunSeconds(0.1f);
@@ -144,6 +148,73 @@ namespace DraroNor.Tests
             Assert.True(box.draggingPoint.velocity.z > 500);
             Assert.Equal("0", gp.mainCharacterSyncString1.Split(',')[7]);
             Assert.Equal("5", SyncedStatus(gs.gameManager.weaponSyncStr, box.identifier));
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void AThrownWeaponsKillIsCreditedToItsThrowerAndSparesHim()
+        {
+            GameScene gs = StartGame(false);
+            gs.OnMenuAddRobot();
+            PlayerSetting settings = PlayerSetting.GetSettings();
+            settings.effectSound = 0;
+            settings.Save();
+            GamePlayer gp = Human();
+            AiPlayer ai = Players<AiPlayer>().Single();
+            MixedCharacter body = Body(gp);
+            BaseWeapon box = gs.gameManager.GetCurrentSceneModuleManager().weapons.OfType<ThrowWeapon>().First();
+            box.transform.position = body.transform.position;
+            Input.TapButton("Weapon");
+            EngineHost.RunSeconds(0.1f);
+            Input.TapButton("Weapon");
+            EngineHost.RunSeconds(0.1f);
+            Assert.Equal(5, box.status);
+
+            EngineHost.SendTriggerEnter(box.cbox.gameObject, body.GetComponent<CharacterController>());
+            Assert.Equal(1000, gp.GetHp());
+            Collider robot = ai.GetMainCharacter().GetCharacter().GetComponent<CharacterController>();
+            for (int i = 0; i < 10 && ai.GetHp() > 0; i++)
+            {
+                EngineHost.SendTriggerEnter(box.cbox.gameObject, robot);
+                Assert.True(box.cbox.sound.isPlaying);
+                Assert.Equal(0f, box.cbox.sound.volume);
+                EngineHost.RunSeconds(1.6f);
+            }
+            Assert.True(ai.GetHp() <= 0);
+            Assert.Equal(1, gp.GetKilled());
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Theory]
+        [InlineData(1)] // the axe, in one hand
+        [InlineData(3)] // the polearm, in both
+        public void ASwingEndsAndTheNextFlickComesAfterTheCoolDown(int weaponId)
+        {
+            GameScene gs = StartGame(false);
+            MixedCharacterUpperPart arms = Body(Human()).upperPart;
+            gs.gameManager.GetWeaponById(weaponId).transform.position = arms.transform.position;
+            Input.TapButton("Weapon");
+            EngineHost.RunSeconds(0.1f);
+            Assert.True(Body(Human()).HasWeapon());
+
+            Input.SetButton("Fire2", true);
+            EngineHost.RunFrame();
+            Input.SetAxis("Mouse X", 1);
+            EngineHost.RunFrame();
+            Assert.NotNull(arms.currentRightAnimPose);
+            Input.SetAxis("Mouse X", 0);
+            for (int i = 0; i < 120 && arms.currentRightAnimPose != null; i++)
+                EngineHost.RunFrame();
+            Assert.Null(arms.currentRightAnimPose);
+
+            Input.SetAxis("Mouse X", 1);
+            EngineHost.RunFrame();
+            Assert.Null(arms.currentRightAnimPose);
+            Input.SetAxis("Mouse X", 0);
+            EngineHost.RunSeconds(0.3f);
+            Input.SetAxis("Mouse X", 1);
+            EngineHost.RunFrame();
+            Assert.NotNull(arms.currentRightAnimPose);
             Assert.Empty(EngineHost.Errors);
         }
 

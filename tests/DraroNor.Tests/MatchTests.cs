@@ -139,6 +139,13 @@ namespace DraroNor.Tests
             Assert.Equal(new[] { 0, 0, 0, 0 }, panel.stands.Select(s => s.childCount));
             Assert.True(gs.gameManager.GetCurrentSceneModuleManager().lightsGroup.activeSelf);
             Assert.Equal(1000, Seat(2).GetHp());
+
+            // A fighter of the new round moves on from its start.
+            Vector3 start = gs.gameManager.GetStartPositionForSiteCode(1).position;
+            Input.SetAxis("Horizontal", 1);
+            EngineHost.RunSeconds(0.5f);
+            Assert.True(Seat(1).GetMainCharacterTransform().position.x > start.x);
+            Assert.Equal(start.z, Seat(1).GetMainCharacterTransform().position.z, 3);
             Assert.Empty(EngineHost.Errors);
         }
 
@@ -188,6 +195,26 @@ namespace DraroNor.Tests
 
             Assert.True(SteamUserStats.GetAchievement("ACH_WIN_KILLED", out bool killed) && killed);
             Assert.True(SteamUserStats.GetAchievement("ACH_WIN_MULTI", out bool multi) && multi);
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void ATenthSoloWinUnlocksItsAchievement()
+        {
+            string dir = TestSetup.NewDataFolder();
+            Application.persistentDataPath = dir;
+            UserData before = new UserData();
+            before.achSingleWin = 9;
+            before.Save();
+            GameScene gs = Start(m => m.OnMenuSinglePlayer(), 2f, dir);
+            gs.OnMenuAddRobot();
+            EngineHost.RunFrame();
+
+            GameObject.FindGameObjectsWithTag("Player").Select(p => p.GetComponent<AiPlayer>()).Single(a => a != null)
+                .GetMainCharacterTransform().GetComponent<Hurtable>().BeAttack(1, true, 99999);
+            RunUntil(() => gs.scorePanel.gameObject.activeSelf);
+            Assert.Equal(10, new UserData().achSingleWin);
+            Assert.True(SteamUserStats.GetAchievement("ACH_WIN_SINGLE", out bool single) && single);
             Assert.Empty(EngineHost.Errors);
         }
 

@@ -195,6 +195,7 @@ namespace DraroNor.Tests
             GameScene scene = GameScene.GetGameSceneSingleton();
             g.OnMenuLocalMultiPlayers();
             g.OnMenuLANServer_Host();
+            g.OnMenuStartTutorial();
             Assert.Equal(1, NetworkManagerWrapper.GetWrapperSingleton().gameType);
             Assert.Same(scene, GameScene.GetGameSceneSingleton());
 

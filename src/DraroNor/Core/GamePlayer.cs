@@ -1044,8 +1044,8 @@ namespace DraroNor.Core
 
         public void SaveToSteam()
         {
-            // Only objects that are not the local player call the partner-platform sync here.
-            if (!isLocalPlayer)
+            // Only the local player's object syncs this machine's userdata to the partner platform.
+            if (isLocalPlayer)
             {
                 UserData ud = new UserData();
                 ud.SyncToPartenerPlatform();

@@ -327,9 +327,8 @@ namespace DraroNor.Core
                     character.transform.eulerAngles = Syuc1Rot;
                 }
 
-                // This stays true, so later moves keep snapping to the same stored Sync1Pos until
-                // a new one arrives.
-                PreSync1 = true;
+                // Cleared, so later moves don't snap back to this pose until a new one arrives.
+                PreSync1 = false;
             }
         }
 

@@ -1007,9 +1007,6 @@ namespace DraroNor.Core.Character
                     if (rate >= 1)
                     {
                         DealWithRightAnimPose_End(mainWeapon);
-                        // Only the polearm branch and the left arm set the gap timer after a swing
-                        // ends. A one-handed right swing can be followed by another swing on the
-                        // next flick.
                         DRightPose_GapRest = DGAP_RESET_MAX;
                         currentRightAnimPose = null;
                         return;
@@ -1048,6 +1045,7 @@ namespace DraroNor.Core.Character
                     mTarget = Quaternion.Euler(pp.lowerArmAnglesEnd_left);
                     lowerArmLeft.transform.localRotation = Quaternion.Slerp(mStart, mTarget, rate);
 
+                    pp.currentAnimTime = pp.currentAnimTime + Time.fixedDeltaTime;
                     return;
                 }
 
@@ -1093,6 +1091,7 @@ namespace DraroNor.Core.Character
                 if (rate >= 1)
                 {
                     DealWithRightAnimPose_End(mainWeapon);
+                    DRightPose_GapRest = DGAP_RESET_MAX;
                     currentRightAnimPose = null;
                     return;
                 }
@@ -1291,20 +1290,19 @@ namespace DraroNor.Core.Character
                     
 					Vector3 localPos = mc.transform.InverseTransformPoint(handLeft.transform.position);
 
-                    // This clears gravity on the right arm rather than the left, in both branches.
                     if (offhandWeapon is PolearmWeapon)
                     {
-                        shoulderRight.useGravity = false;
-                        upperArmRight.useGravity = false;
-                        elbowRight.useGravity = false;
-                        lowerArmRight.useGravity = false;
+                        shoulderLeft.useGravity = false;
+                        upperArmLeft.useGravity = false;
+                        elbowLeft.useGravity = false;
+                        lowerArmLeft.useGravity = false;
                     }
                     else
                     {
-                        shoulderRight.useGravity = false;
-                        upperArmRight.useGravity = false;
-                        elbowRight.useGravity = false;
-                        lowerArmRight.useGravity = false;
+                        shoulderLeft.useGravity = false;
+                        upperArmLeft.useGravity = false;
+                        elbowLeft.useGravity = false;
+                        lowerArmLeft.useGravity = false;
                     }
 
 

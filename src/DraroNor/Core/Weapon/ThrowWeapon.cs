@@ -20,7 +20,7 @@ namespace DraroNor.Core.Weapon
             upperPart.elbowLeft.transform.localEulerAngles = new Vector3(-0.086f, 76.158f, 0.040f);
             upperPart.lowerArmLeft.transform.localEulerAngles = new Vector3(-0.069f, 76.170f, 58.851f);
 
-            upperPart.shoulderRight.transform.localEulerAngles = new Vector3(57.529f, -10.449f, -8.557f);
+            upperPart.shoulderRight.transform.localEulerAngles = new Vector3(57.529f, 10.449f, 8.557f);
             upperPart.upperArmRight.transform.localEulerAngles = new Vector3(56.753f, 10.885f, 11.322f);
             upperPart.elbowRight.transform.localEulerAngles = new Vector3(-0.086f, -76.158f, -0.040f);
             upperPart.lowerArmRight.transform.localEulerAngles = new Vector3(-0.069f, -76.17f, -58.851f);
@@ -65,6 +65,7 @@ namespace DraroNor.Core.Weapon
             {
                 j.connectedBody = upperPart.lowerArmLeft;
             }
+            this.cbox.playerCode = upperPart.playerCode;
         }
 
         /// <summary>
