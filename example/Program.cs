@@ -6,15 +6,18 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using DraroNor.Core;
+using DraroNor.Core.Character;
 
 namespace DraroNor.Example
 {
     /// <summary>
     /// Plays Unity's part: builds the project's scenes and prefabs, starts the menu scene and runs
     /// frames at 60 a second. Each line of standard input is what the player does: the name of a
-    /// UI handler to click, "key Escape", "button Start2", "wait N" (seconds) or "quit". After each
-    /// line one line tells what the player would see.
+    /// UI handler to click, "key Escape", "button Start2", "axis NAME VALUE", "hold NAME",
+    /// "release NAME", "set NAME VALUE", "wait N" (seconds) or "quit"; or what physics would report:
+    /// "touch NAME", "hit TARGET". After each line one line tells what the player would see.
     /// </summary>
     public static class Program
     {
@@ -91,6 +94,28 @@ namespace DraroNor.Example
                 case "button":
                     Input.TapButton(words[1]);
                     return 0;
+                case "axis":
+                    Input.SetAxis(string.Join(" ", words, 1, words.Length - 2), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture));
+                    return 0;
+                case "hold":
+                case "release":
+                    Input.SetButton(words[1], words[0] == "hold");
+                    return 0;
+                case "set":
+                    GameObject control = Named(words[1]);
+                    if (control != null && control.GetComponent<Slider>() != null)
+                    {
+                        control.GetComponent<Slider>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
+                    }
+                    else if (control != null)
+                    {
+                        control.GetComponent<Toggle>().isOn = bool.Parse(words[2]);
+                    }
+                    return 0;
+                case "touch":
+                case "hit":
+                    Touch(words[0] == "hit", words[1]);
+                    return 0;
                 default:
                     Click(words[0]);
                     return 0;
@@ -120,6 +145,73 @@ namespace DraroNor.Example
                 }
             }
             Console.WriteLine("nothing to click: " + handler);
+        }
+
+        /// <summary>The local fighter enters the trigger of a named object or, for a hit, its
+        /// held weapon's hit box (its right fist's when it holds none) meets it.</summary>
+        static void Touch(bool hit, string name)
+        {
+            GameObject target = Named(name);
+            if (target == null)
+            {
+                return;
+            }
+            SubCharacterShell me = null;
+            foreach (GameObject p in GameObject.FindGameObjectsWithTag("Player"))
+            {
+                GamePlayer gp = p.GetComponent<GamePlayer>();
+                if (gp != null && gp.isLocalPlayer)
+                {
+                    me = gp.GetMainCharacter();
+                }
+            }
+            MixedCharacter body = me.GetCharacter();
+            if (!hit)
+            {
+                EngineHost.SendTriggerEnter(target, body.GetComponent<Collider>());
+                return;
+            }
+            int weapon = WeaponId(me);
+            Component box = weapon == 0 ? body.upperPart.fistRight.cbox : GameScene.GetGameSceneSingleton().gameManager.GetWeaponById(weapon).cbox;
+            EngineHost.SendTriggerEnter(box.gameObject, target.GetComponent<Collider>());
+        }
+
+        /// <summary>The fighter of a seat number, else the first live object of that name.</summary>
+        static GameObject Named(string name)
+        {
+            foreach (GameObject c in GameObject.FindGameObjectsWithTag("Characters"))
+            {
+                if (c.GetComponent<MixedCharacter>().playerCode.ToString() == name)
+                {
+                    return c;
+                }
+            }
+            foreach (MonoBehaviour b in EngineHost.Behaviours())
+            {
+                if (b.gameObject.name == name && b.gameObject.activeInHierarchy)
+                {
+                    return b.gameObject;
+                }
+            }
+            Console.WriteLine("nothing named " + name);
+            return null;
+        }
+
+        /// <summary>The id of the weapon a fighter holds, 0 for none, from its sync string.</summary>
+        static int WeaponId(SubCharacterShell fighter)
+        {
+            return int.Parse(fighter.GetSyncString1().Split(',')[7]);
+        }
+
+        /// <summary>Where a fighter stands and what it holds; nothing while it has no body.</summary>
+        static string Place(SubCharacterShell fighter)
+        {
+            if (fighter == null)
+            {
+                return "";
+            }
+            Vector3 p = fighter.GetCharacterTransform().position;
+            return string.Format(CultureInfo.InvariantCulture, " at {0:0.0},{1:0.0} weapon {2}", p.x, p.z, WeaponId(fighter));
         }
 
         static bool IsUi(MonoBehaviour b)
@@ -171,11 +263,11 @@ namespace DraroNor.Example
                 AiPlayer ai = p.GetComponent<AiPlayer>();
                 if (gp != null)
                 {
-                    s += " | seat " + gp.GetSiteCode() + " " + gp.GetType().Name + " hp " + gp.GetHp() + " kills " + gp.GetKilled() + " wins " + gp.GetWin();
+                    s += " | seat " + gp.GetSiteCode() + " " + gp.GetType().Name + " hp " + gp.GetHp() + " kills " + gp.GetKilled() + " wins " + gp.GetWin() + Place(gp.GetMainCharacter());
                 }
                 else if (ai != null)
                 {
-                    s += " | seat " + ai.GetSiteCode() + " AiPlayer hp " + ai.GetHp() + " kills " + ai.GetKilled() + " wins " + ai.GetWin();
+                    s += " | seat " + ai.GetSiteCode() + " AiPlayer hp " + ai.GetHp() + " kills " + ai.GetKilled() + " wins " + ai.GetWin() + Place(ai.GetMainCharacter());
                 }
             }
             return s;
