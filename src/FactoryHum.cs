@@ -335,6 +335,8 @@ public class FactoryHum : MonoBehaviour {
         } else if (humStatus == 9)
         {
             shadow.SetActive(false);
+            isHumDowning = false;
+            isHumUping = false;
             this.transform.position = new Vector3(this.transform.position.x, orgY, this.transform.position.z);
         }
         

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,21 @@ namespace DraroNor.Tests
 
         static GamePlayer Human() { return Players<GamePlayer>().First(p => !(p is SubPlayer)); }
 
+        /// <summary>Runs a test as is, or in a culture that writes decimals with a comma, as many
+        /// machines do: the sync strings must read back the same.</summary>
+        static void InCulture(bool commaDecimals, System.Action test)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            if (commaDecimals)
+            {
+                CultureInfo c = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+                c.NumberFormat.NumberDecimalSeparator = ",";
+                CultureInfo.CurrentCulture = c;
+            }
+            try { test(); }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
+
         static MixedCharacter Body(GamePlayer p) { return p.GetMainCharacter().GetCharacter(); }
 
         /// <summary>The status field of a weapon in the sync string "W;x;y;z;id;status;...".</summary>
@@ -59,8 +75,10 @@ namespace DraroNor.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
-        [Fact]
-        public void InputMovesTheFighterExceptWhileLogicIsPaused()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void InputMovesTheFighterExceptWhileLogicIsPaused(bool commaDecimals) => InCulture(commaDecimals, () =>
         {
             GameScene gs = StartGame(false);
             Transform body = Body(Human()).transform;
@@ -73,9 +91,48 @@ namespace DraroNor.Tests
 
             gs.OnSetLogicPause(false);
             EngineHost.RunSeconds(1);
-            Assert.InRange(body.position.z - start.z, 4f, 5f);
+            // Stopping snaps it to its synced place: where it went.
+            Input.SetAxis("Vertical", 0);
+            EngineHost.RunFrame();
+            Assert.InRange(body.position.z - start.z, 4.4f, 4.6f);
             Assert.Equal(start.x, body.position.x, 3);
             Assert.Empty(EngineHost.Errors);
+        });
+
+        [Fact]
+        public void ALandingDropsTheFallSpeed_AStepOffALedgeFallsFromRest()
+        {
+            StartGame(false);
+            Transform body = Body(Human()).transform;
+            CharacterController cc = body.GetComponent<CharacterController>();
+            // A fall of a second, a landing, then a step off a ledge.
+            cc.isGrounded = false;
+            EngineHost.RunSeconds(1);
+            cc.isGrounded = true;
+            EngineHost.RunFrame();
+            float landed = body.position.y;
+            cc.isGrounded = false;
+            EngineHost.RunSeconds(0.1f);
+            Assert.InRange(landed - body.position.y, 0f, 0.2f);
+        }
+
+        [Fact]
+        public void BareFistsTakeThePreparedPoseNearestTheHand_TheLeftOneMirrored()
+        {
+            StartGame(false);
+            MixedCharacter body = Body(Human());
+            MixedCharacterUpperPart arms = body.upperPart;
+            // Both hands at the second prepared pose's handle, one on each side.
+            arms.handRight.transform.position = body.transform.position + body.transform.rotation * new Vector3(0.587f, 1.976f, 0.793f);
+            arms.handLeft.transform.position = body.transform.position + body.transform.rotation * new Vector3(-0.587f, 1.976f, 0.793f);
+            Input.SetButton("Fire1", true);
+            Input.SetButton("Fire2", true);
+            EngineHost.RunFrame();
+            Vector3 left = arms.shoulderLeft.transform.localEulerAngles, right = arms.shoulderRight.transform.localEulerAngles;
+            Assert.Equal(360f - 6.875f, right.y, 2);
+            Assert.Equal(360f - right.y, left.y, 2);
+            Assert.Equal(360f - right.z, left.z, 2);
+            Assert.Equal(right.x, left.x, 2);
         }
 
         [Fact]
@@ -218,12 +275,18 @@ namespace DraroNor.Tests
             Assert.Empty(EngineHost.Errors);
         }
 
-        [Fact]
-        public void AddRobotTakesAFreeSeatArmsAndAttacks_RemoveAllFreesTheSeats()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AddRobotTakesAFreeSeatArmsAndAttacks_RemoveAllFreesTheSeats(bool commaDecimals) => InCulture(commaDecimals, () =>
         {
             GameScene gs = StartGame(false);
             gs.OnMenuAddRobot();
             AiPlayer ai = Players<AiPlayer>().Single();
+            // The same move twice, as each attack sends it: the robot keeps it.
+            ai.OnStateKeyChanged_AI(0, 0, false, false, 0, 0, false, 0);
+            ai.OnStateKeyChanged_AI(0, 0, false, false, 0, 0, false, 0);
+            Assert.Equal("0,0,False", ai.mainCharacterSyncString2);
             MixedCharacter robot = ai.GetMainCharacter().GetCharacter();
             Assert.Equal(2, ai.GetSiteCode());
             Assert.Equal(gs.gameManager.GetStartPositionForSiteCode(2).position, robot.transform.position);
@@ -254,7 +317,7 @@ namespace DraroNor.Tests
             Assert.True(robot == null);
             Assert.Equal(2, gs.gameManager.RetrievePlayerSite_notOwn());
             Assert.Empty(EngineHost.Errors);
-        }
+        });
 
         [Fact]
         public void Start2AddsASecondFighterOnController2()

@@ -93,6 +93,22 @@ namespace DraroNor.Tests
         }
 
         [Fact]
+        public void AStopMidDropLeavesTheStamperAtRest()
+        {
+            GameScene gs = StartOn(4);
+            FactoryHumGroup group = Arena(gs).GetComponentInChildren<FactoryHumGroup>();
+            FactoryHum hum = group.hum1;
+            EngineHost.RunSeconds(9.3f);
+            Assert.Equal(3, hum.GetStatus());
+            Assert.True(hum.transform.position.y < 6f);
+            group.OnHumWantsChangeStatus(hum, 9);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(9, hum.GetStatus());
+            Assert.Equal(6f, hum.transform.position.y);
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
         public void AnElectricBlockKillsWithSparkAndSoundOnlyWhenTheHitLands()
         {
             GameScene gs = StartOn(4);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using DraroNor.Core.Character;
@@ -140,7 +141,7 @@ namespace DraroNor.Core
             }
             // Format "isM,x,y,z", e.g. "True,1.5,0,3". SyncShell4_opt_Nav parses it back and needs
             // at least 4 fields.
-            string syncStr = isM + "," + t.x + "," + t.y + "," + t.z;
+            string syncStr = isM + "," + t.x.ToString(CultureInfo.InvariantCulture) + "," + t.y.ToString(CultureInfo.InvariantCulture) + "," + t.z.ToString(CultureInfo.InvariantCulture);
             this.mainCharacterSyncString4 = syncStr;
         }
         public byte GetMainCharacterCode_ForScore()
@@ -189,8 +190,8 @@ namespace DraroNor.Core
             // Nine fields: hp, position xyz, rotation xyz, weapon id, throw id. A new character
             // starts at hp 1000 with no weapon or throw item (0,0). SyncShell1_hp_transform_w_t
             // reads the fields by these positions.
-            string syncStr = 1000 + "," + v.x + "," + v.y + "," + v.z
-                    + "," + rot.x + "," + rot.y + "," + rot.z;
+            string syncStr = 1000 + "," + v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture) + "," + v.z.ToString(CultureInfo.InvariantCulture)
+                    + "," + rot.x.ToString(CultureInfo.InvariantCulture) + "," + rot.y.ToString(CultureInfo.InvariantCulture) + "," + rot.z.ToString(CultureInfo.InvariantCulture);
             syncStr = syncStr + "," + (weaponId) + "," + throwThingId;
             return syncStr;
         }
@@ -370,23 +371,9 @@ namespace DraroNor.Core
             // state in string 3.
             this.mainCharacterSyncString1 = this.mainCharacter.GetSyncString1();
 
-            string lastSync = this.mainCharacterSyncString2;
-            string newSync = null;
-            // A SyncVar only sends, and its hook only fires, when the value really changes. If the
-            // move string matches the last one, vertical and horizontal are swapped for random
-            // values in 0.1 to 2 until the string differs, so every command still reaches the
-            // clients.
-            while (true)
-            {
-                newSync = vertical + "," + horizontal + "," + jump;
-                if (newSync == lastSync)
-                {
-                    vertical = UnityEngine.Random.Range(0.1f, 2);
-                    horizontal = UnityEngine.Random.Range(0.1f, 2);
-                    continue;
-                }
-                break;
-            }
+            // A SyncVar only sends, and its hook only fires, when the value really changes. A move
+            // string equal to the last one is not sent again: the clients keep the move they have.
+            string newSync = vertical.ToString(CultureInfo.InvariantCulture) + "," + horizontal.ToString(CultureInfo.InvariantCulture) + "," + jump;
 
             this.mainCharacterSyncString2 = newSync;
             this.mainCharacterSyncString3 = this.mainCharacter.GetSyncString3();
@@ -439,9 +426,9 @@ namespace DraroNor.Core
                 return;
             }
             bool useNav = bool.Parse(strArr[0]);
-            float pX = float.Parse(strArr[1]);
-            float pY = float.Parse(strArr[2]);
-            float pZ = float.Parse(strArr[3]);
+            float pX = float.Parse(strArr[1], CultureInfo.InvariantCulture);
+            float pY = float.Parse(strArr[2], CultureInfo.InvariantCulture);
+            float pZ = float.Parse(strArr[3], CultureInfo.InvariantCulture);
             Vector3 p = new Vector3(pX, pY, pZ);
             shell.ParseSync4(p, useNav);
         }
@@ -460,12 +447,12 @@ namespace DraroNor.Core
             // shorter string throws on indexing.
             string[] strArr = str.Split(',');
             int hp = int.Parse(strArr[0]);
-            float pX = float.Parse(strArr[1]);
-            float pY = float.Parse(strArr[2]);
-            float pZ = float.Parse(strArr[3]);
-            float rX = float.Parse(strArr[4]);
-            float rY = float.Parse(strArr[5]);
-            float rZ = float.Parse(strArr[6]);
+            float pX = float.Parse(strArr[1], CultureInfo.InvariantCulture);
+            float pY = float.Parse(strArr[2], CultureInfo.InvariantCulture);
+            float pZ = float.Parse(strArr[3], CultureInfo.InvariantCulture);
+            float rX = float.Parse(strArr[4], CultureInfo.InvariantCulture);
+            float rY = float.Parse(strArr[5], CultureInfo.InvariantCulture);
+            float rZ = float.Parse(strArr[6], CultureInfo.InvariantCulture);
             int wId = int.Parse(strArr[7]);
             int sc = int.Parse(strArr[8]);
             Vector3 elo = new Vector3(pX, pY, pZ);
@@ -487,8 +474,8 @@ namespace DraroNor.Core
 
             string[] strArr = str.Split(',');
 
-            float mouseX = float.Parse(strArr[0]);
-            float mouseY = float.Parse(strArr[1]);
+            float mouseX = float.Parse(strArr[0], CultureInfo.InvariantCulture);
+            float mouseY = float.Parse(strArr[1], CultureInfo.InvariantCulture);
             bool jump = bool.Parse(strArr[2]);
             shell.PerformStateKeyChanged(mouseX, mouseY, jump);
         }
@@ -509,41 +496,41 @@ namespace DraroNor.Core
             string[] strArr = str.Split(',');
 
             bool leftMouse = bool.Parse(strArr[0]);
-            float vertical = float.Parse(strArr[1]);
-            float horizontal = float.Parse(strArr[2]);
-            float rotX = float.Parse(strArr[3]);
+            float vertical = float.Parse(strArr[1], CultureInfo.InvariantCulture);
+            float horizontal = float.Parse(strArr[2], CultureInfo.InvariantCulture);
+            float rotX = float.Parse(strArr[3], CultureInfo.InvariantCulture);
             bool isClimb = bool.Parse(strArr[4]);
-            float isClimbRotX = float.Parse(strArr[5]);
-            float isClimbRotY = float.Parse(strArr[6]);
-            float isClimbRotZ = float.Parse(strArr[7]);
-            float climbTopPlaneX = float.Parse(strArr[8]);
-            float climbTopPlaneY = float.Parse(strArr[9]);
-            float climbTopPlaneZ = float.Parse(strArr[10]);
-            float climbX = float.Parse(strArr[11]);
-            float climbY = float.Parse(strArr[12]);
-            float climbZ = float.Parse(strArr[13]);
-            float climbAnimX = float.Parse(strArr[14]);
-            float climbAnimY = float.Parse(strArr[15]);
-            float climbAnimZ = float.Parse(strArr[16]);
-            float runClimbRotX = float.Parse(strArr[17]);
-            float runClimbRotY = float.Parse(strArr[18]);
-            float runClimbRotZ = float.Parse(strArr[19]);
-            float runClimbMoveX = float.Parse(strArr[20]);
-            float runClimbMoveY = float.Parse(strArr[21]);
-            float runClimbMoveZ = float.Parse(strArr[22]);
-            float runClimbIdealX = float.Parse(strArr[23]);
-            float runClimbIdealY = float.Parse(strArr[24]);
-            float runClimbIdealZ = float.Parse(strArr[25]);
-            float climbIk1X = float.Parse(strArr[26]);
-            float climbIk1Y = float.Parse(strArr[27]);
-            float climbIk1Z = float.Parse(strArr[28]);
-            float climbIk2X = float.Parse(strArr[29]);
-            float climbIk2Y = float.Parse(strArr[30]);
-            float climbIk2Z = float.Parse(strArr[31]);
+            float isClimbRotX = float.Parse(strArr[5], CultureInfo.InvariantCulture);
+            float isClimbRotY = float.Parse(strArr[6], CultureInfo.InvariantCulture);
+            float isClimbRotZ = float.Parse(strArr[7], CultureInfo.InvariantCulture);
+            float climbTopPlaneX = float.Parse(strArr[8], CultureInfo.InvariantCulture);
+            float climbTopPlaneY = float.Parse(strArr[9], CultureInfo.InvariantCulture);
+            float climbTopPlaneZ = float.Parse(strArr[10], CultureInfo.InvariantCulture);
+            float climbX = float.Parse(strArr[11], CultureInfo.InvariantCulture);
+            float climbY = float.Parse(strArr[12], CultureInfo.InvariantCulture);
+            float climbZ = float.Parse(strArr[13], CultureInfo.InvariantCulture);
+            float climbAnimX = float.Parse(strArr[14], CultureInfo.InvariantCulture);
+            float climbAnimY = float.Parse(strArr[15], CultureInfo.InvariantCulture);
+            float climbAnimZ = float.Parse(strArr[16], CultureInfo.InvariantCulture);
+            float runClimbRotX = float.Parse(strArr[17], CultureInfo.InvariantCulture);
+            float runClimbRotY = float.Parse(strArr[18], CultureInfo.InvariantCulture);
+            float runClimbRotZ = float.Parse(strArr[19], CultureInfo.InvariantCulture);
+            float runClimbMoveX = float.Parse(strArr[20], CultureInfo.InvariantCulture);
+            float runClimbMoveY = float.Parse(strArr[21], CultureInfo.InvariantCulture);
+            float runClimbMoveZ = float.Parse(strArr[22], CultureInfo.InvariantCulture);
+            float runClimbIdealX = float.Parse(strArr[23], CultureInfo.InvariantCulture);
+            float runClimbIdealY = float.Parse(strArr[24], CultureInfo.InvariantCulture);
+            float runClimbIdealZ = float.Parse(strArr[25], CultureInfo.InvariantCulture);
+            float climbIk1X = float.Parse(strArr[26], CultureInfo.InvariantCulture);
+            float climbIk1Y = float.Parse(strArr[27], CultureInfo.InvariantCulture);
+            float climbIk1Z = float.Parse(strArr[28], CultureInfo.InvariantCulture);
+            float climbIk2X = float.Parse(strArr[29], CultureInfo.InvariantCulture);
+            float climbIk2Y = float.Parse(strArr[30], CultureInfo.InvariantCulture);
+            float climbIk2Z = float.Parse(strArr[31], CultureInfo.InvariantCulture);
             byte val4 = byte.Parse(strArr[32]);
-            float val5 = float.Parse(strArr[33]);
+            float val5 = float.Parse(strArr[33], CultureInfo.InvariantCulture);
             byte val6 = byte.Parse(strArr[34]);
-            float breakSpeed = float.Parse(strArr[35]);
+            float breakSpeed = float.Parse(strArr[35], CultureInfo.InvariantCulture);
             shell.PerformStateKeyChanged(leftMouse, isClimb,
                 new Vector3(vertical, horizontal, rotX),
                 new Vector3(isClimbRotX, isClimbRotY, isClimbRotZ),

@@ -1,6 +1,7 @@
 using DraroNor.Core.Character;
 using DraroNor.Core.Weapon;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -406,22 +407,21 @@ namespace DraroNor.Core
             }
             Vector3 wp = t.position;
             Vector3 wr = t.rotation.eulerAngles;
-            // The float text uses the current culture's formatting. float.Parse on the client
-            // reads with its own culture, so both ends must agree on the decimal separator, or the
-            // comma split gives extra fields.
+            // The floats are written and read in the invariant culture, so every machine uses a
+            // decimal point and the comma split gives nine fields.
             return 1000
                 + ","
-                + (wp.x)
+                + wp.x.ToString(CultureInfo.InvariantCulture)
                 + ","
-                + (wp.y)
+                + wp.y.ToString(CultureInfo.InvariantCulture)
                 + ","
-                + (wp.z)
+                + wp.z.ToString(CultureInfo.InvariantCulture)
                 + ","
-                + (wr.x)
+                + wr.x.ToString(CultureInfo.InvariantCulture)
                 + ","
-                + (wr.y)
+                + wr.y.ToString(CultureInfo.InvariantCulture)
                 + ","
-                + (wr.z)
+                + wr.z.ToString(CultureInfo.InvariantCulture)
                 + "," + weaponId + "," + throwThingId;
         }
 
@@ -708,7 +708,7 @@ namespace DraroNor.Core
             {
                 mainCharacter.PerformStateKeyChanged(mouseX, mouseY, leftMouse, rightMouse);
                 mainCharacterSyncString1 = mainCharacter.GetSyncString1();
-                string s2 = vertical + "," + horizontal + "," + jump;
+                string s2 = vertical.ToString(CultureInfo.InvariantCulture) + "," + horizontal.ToString(CultureInfo.InvariantCulture) + "," + jump;
                 // Only assigned when the value differs. Each SyncVar write marks it dirty and
                 // resends it, and this string changes less often than the others.
                 if (mainCharacterSyncString2 != s2)
@@ -762,12 +762,12 @@ namespace DraroNor.Core
             // would throw here, but it is only passed once a shell exists.
             string[] strs = str.Split(',');
             int hp = int.Parse(strs[0]);
-            float f1 = float.Parse(strs[1]);
-            float f2 = float.Parse(strs[2]);
-            float f3 = float.Parse(strs[3]);
-            float f4 = float.Parse(strs[4]);
-            float f5 = float.Parse(strs[5]);
-            float f6 = float.Parse(strs[6]);
+            float f1 = float.Parse(strs[1], CultureInfo.InvariantCulture);
+            float f2 = float.Parse(strs[2], CultureInfo.InvariantCulture);
+            float f3 = float.Parse(strs[3], CultureInfo.InvariantCulture);
+            float f4 = float.Parse(strs[4], CultureInfo.InvariantCulture);
+            float f5 = float.Parse(strs[5], CultureInfo.InvariantCulture);
+            float f6 = float.Parse(strs[6], CultureInfo.InvariantCulture);
             
             int w_id = int.Parse(strs[7]);
             int t_id = int.Parse(strs[8]);
@@ -788,8 +788,8 @@ namespace DraroNor.Core
                 return;
             }
             string[] strs = str.Split(',');
-            float vert = float.Parse(strs[0]);
-            float hori = float.Parse(strs[1]);
+            float vert = float.Parse(strs[0], CultureInfo.InvariantCulture);
+            float hori = float.Parse(strs[1], CultureInfo.InvariantCulture);
             bool jump = bool.Parse(strs[2]);
             shell.PerformStateKeyChanged(vert, hori, jump);
         }
@@ -809,25 +809,25 @@ namespace DraroNor.Core
             // a field must be done on both sides.
             string[] strs = str.Split(',');
             bool lm = bool.Parse(strs[0]);
-            float mx = float.Parse(strs[1]);
-            float my = float.Parse(strs[2]);
-            float m3 = float.Parse(strs[3]);
+            float mx = float.Parse(strs[1], CultureInfo.InvariantCulture);
+            float my = float.Parse(strs[2], CultureInfo.InvariantCulture);
+            float m3 = float.Parse(strs[3], CultureInfo.InvariantCulture);
             bool rm = bool.Parse(strs[4]);
-            float kx1 = float.Parse(strs[5]);
-            float kx2 = float.Parse(strs[6]);
-            float kx3 = float.Parse(strs[7]);
-            Vector3 kr = new Vector3(float.Parse(strs[8]), float.Parse(strs[9]), float.Parse(strs[10]));
-            Vector3 hp1 = new Vector3(float.Parse(strs[11]), float.Parse(strs[12]), float.Parse(strs[13]));
-            Vector3 hp2 = new Vector3(float.Parse(strs[14]), float.Parse(strs[15]), float.Parse(strs[16]));
-            Vector3 hp3 = new Vector3(float.Parse(strs[17]), float.Parse(strs[18]), float.Parse(strs[19]));
-            Vector3 hp4 = new Vector3(float.Parse(strs[20]), float.Parse(strs[21]), float.Parse(strs[22]));
-            Vector3 pt1 = new Vector3(float.Parse(strs[23]), float.Parse(strs[24]), float.Parse(strs[25]));
-            Vector3 pt2 = new Vector3(float.Parse(strs[26]), float.Parse(strs[27]), float.Parse(strs[28]));
-            Vector3 pt3 = new Vector3(float.Parse(strs[29]), float.Parse(strs[30]), float.Parse(strs[31]));
+            float kx1 = float.Parse(strs[5], CultureInfo.InvariantCulture);
+            float kx2 = float.Parse(strs[6], CultureInfo.InvariantCulture);
+            float kx3 = float.Parse(strs[7], CultureInfo.InvariantCulture);
+            Vector3 kr = new Vector3(float.Parse(strs[8], CultureInfo.InvariantCulture), float.Parse(strs[9], CultureInfo.InvariantCulture), float.Parse(strs[10], CultureInfo.InvariantCulture));
+            Vector3 hp1 = new Vector3(float.Parse(strs[11], CultureInfo.InvariantCulture), float.Parse(strs[12], CultureInfo.InvariantCulture), float.Parse(strs[13], CultureInfo.InvariantCulture));
+            Vector3 hp2 = new Vector3(float.Parse(strs[14], CultureInfo.InvariantCulture), float.Parse(strs[15], CultureInfo.InvariantCulture), float.Parse(strs[16], CultureInfo.InvariantCulture));
+            Vector3 hp3 = new Vector3(float.Parse(strs[17], CultureInfo.InvariantCulture), float.Parse(strs[18], CultureInfo.InvariantCulture), float.Parse(strs[19], CultureInfo.InvariantCulture));
+            Vector3 hp4 = new Vector3(float.Parse(strs[20], CultureInfo.InvariantCulture), float.Parse(strs[21], CultureInfo.InvariantCulture), float.Parse(strs[22], CultureInfo.InvariantCulture));
+            Vector3 pt1 = new Vector3(float.Parse(strs[23], CultureInfo.InvariantCulture), float.Parse(strs[24], CultureInfo.InvariantCulture), float.Parse(strs[25], CultureInfo.InvariantCulture));
+            Vector3 pt2 = new Vector3(float.Parse(strs[26], CultureInfo.InvariantCulture), float.Parse(strs[27], CultureInfo.InvariantCulture), float.Parse(strs[28], CultureInfo.InvariantCulture));
+            Vector3 pt3 = new Vector3(float.Parse(strs[29], CultureInfo.InvariantCulture), float.Parse(strs[30], CultureInfo.InvariantCulture), float.Parse(strs[31], CultureInfo.InvariantCulture));
             byte state = byte.Parse(strs[32]);
-            float power = float.Parse(strs[33]);
+            float power = float.Parse(strs[33], CultureInfo.InvariantCulture);
             byte throwableIndex = byte.Parse(strs[34]);
-            float angle = float.Parse(strs[35]);
+            float angle = float.Parse(strs[35], CultureInfo.InvariantCulture);
             shell.PerformStateKeyChanged(lm, rm, new Vector3(mx, my, m3), new Vector3(kx1, kx2, kx3), kr, hp1, hp2, hp3, hp4, pt1, pt2, pt3, state, power, throwableIndex, angle);
         }
         #endregion

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using DraroNor.Core.Other;
@@ -78,7 +79,7 @@ namespace DraroNor.Core
                     continue;
                 }
                 Vector3 p = w.transform.position;
-                s += "W;" + p.x + ";" + p.y + ";" + p.z + ";" + w.identifier + ";" + w.status + ";";
+                s += "W;" + p.x.ToString(CultureInfo.InvariantCulture) + ";" + p.y.ToString(CultureInfo.InvariantCulture) + ";" + p.z.ToString(CultureInfo.InvariantCulture) + ";" + w.identifier + ";" + w.status + ";";
             }
             return s;
         }
@@ -107,7 +108,7 @@ namespace DraroNor.Core
                     w.status = status;
                     w.ReflectStatus(true, 0);
                 }
-                w.transform.position = new Vector3(float.Parse(f[i + 1]), float.Parse(f[i + 2]), float.Parse(f[i + 3]));
+                w.transform.position = new Vector3(float.Parse(f[i + 1], CultureInfo.InvariantCulture), float.Parse(f[i + 2], CultureInfo.InvariantCulture), float.Parse(f[i + 3], CultureInfo.InvariantCulture));
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using DraroNor.Core.Character;
 using DraroNor.Core.Weapon;
@@ -39,8 +40,8 @@ namespace DraroNor.Core
 
         /// <summary>
         /// str1 is a comma-separated pose string; fields 1 to 6 are position x,y,z and euler x,y,z,
-        /// and field 0 is skipped. Fewer than seven fields throws, and float.Parse follows the
-        /// current culture.
+        /// and field 0 is skipped. Fewer than seven fields throws. Floats are read in the invariant
+        /// culture, as they are written.
         /// </summary>
         public SubCharacterShell(CharacterConfig characterCfg, byte siteCode, GamePlayerDelegator gpDelegator,
             string str1)
@@ -55,12 +56,12 @@ namespace DraroNor.Core
             //init physical info
             var strings = str1.Split(',');
 
-            float x = float.Parse(strings[1]);
-            float y = float.Parse(strings[2]);
-            float z = float.Parse(strings[3]);
-            float rx = float.Parse(strings[4]);
-            float ry = float.Parse(strings[5]);
-            float rz = float.Parse(strings[6]);
+            float x = float.Parse(strings[1], CultureInfo.InvariantCulture);
+            float y = float.Parse(strings[2], CultureInfo.InvariantCulture);
+            float z = float.Parse(strings[3], CultureInfo.InvariantCulture);
+            float rx = float.Parse(strings[4], CultureInfo.InvariantCulture);
+            float ry = float.Parse(strings[5], CultureInfo.InvariantCulture);
+            float rz = float.Parse(strings[6], CultureInfo.InvariantCulture);
 
             //init character body
             character = MixedCharacterFactory.BuildMixedCharacter(characterCfg.beltPath,
@@ -370,16 +371,17 @@ namespace DraroNor.Core
 
         /// <summary>
         /// Field order must match what ParseSync1's caller and the constructor read: hp, px,py,pz,
-        /// rx,ry,rz, weaponId, throwThingId. Floats use the current culture, so commas in decimals
-        /// would shift fields.
+        /// rx,ry,rz, weaponId, throwThingId. Floats are written in the invariant culture, so a decimal
+        /// comma never adds a field.
         /// </summary>
         public string GetSyncString1()
         {
             var p = character.transform.position;
             var r = character.transform.rotation.eulerAngles;
             // Field 0 is hp, which is why the constructor starts reading at index 1.
-            return hp + "," + p.x + "," + p.y + "," + p.z + "," + r.x
-                   + "," + r.y + "," + r.z + "," + weaponId + "," + throwThingId;
+            return hp + "," + p.x.ToString(CultureInfo.InvariantCulture) + "," + p.y.ToString(CultureInfo.InvariantCulture) + "," + p.z.ToString(CultureInfo.InvariantCulture)
+                   + "," + r.x.ToString(CultureInfo.InvariantCulture) + "," + r.y.ToString(CultureInfo.InvariantCulture) + "," + r.z.ToString(CultureInfo.InvariantCulture)
+                   + "," + weaponId + "," + throwThingId;
         }
 
         /// <summary>
@@ -400,8 +402,10 @@ namespace DraroNor.Core
             var eul4 = character.upperPart.lowerArmLeft.transform.localEulerAngles;
 
             string str1 =
-                eul.x + "," + eul.y + "," + eul.z + "," + eul2.x + "," + eul2.y + "," + eul2.z + "," + eul3.x + "," +
-                eul3.y + "," + eul3.z + "," + eul4.x + "," + eul4.y + "," + eul4.z;
+                eul.x.ToString(CultureInfo.InvariantCulture) + "," + eul.y.ToString(CultureInfo.InvariantCulture) + "," + eul.z.ToString(CultureInfo.InvariantCulture) + "," +
+                eul2.x.ToString(CultureInfo.InvariantCulture) + "," + eul2.y.ToString(CultureInfo.InvariantCulture) + "," + eul2.z.ToString(CultureInfo.InvariantCulture) + "," +
+                eul3.x.ToString(CultureInfo.InvariantCulture) + "," + eul3.y.ToString(CultureInfo.InvariantCulture) + "," + eul3.z.ToString(CultureInfo.InvariantCulture) + "," +
+                eul4.x.ToString(CultureInfo.InvariantCulture) + "," + eul4.y.ToString(CultureInfo.InvariantCulture) + "," + eul4.z.ToString(CultureInfo.InvariantCulture);
 
             eul = character.upperPart.shoulderRight.transform.localEulerAngles;
             eul2 = character.upperPart.upperArmRight.transform.localEulerAngles;
@@ -409,11 +413,14 @@ namespace DraroNor.Core
             eul4 = character.upperPart.lowerArmRight.transform.localEulerAngles;
 
             string str2 =
-                eul.x + "," + eul.y + "," + eul.z + "," + eul2.x + "," + eul2.y + "," + eul2.z + "," + eul3.x + "," +
-                eul3.y + "," + eul3.z + "," + eul4.x + "," + eul4.y + "," + eul4.z;
+                eul.x.ToString(CultureInfo.InvariantCulture) + "," + eul.y.ToString(CultureInfo.InvariantCulture) + "," + eul.z.ToString(CultureInfo.InvariantCulture) + "," +
+                eul2.x.ToString(CultureInfo.InvariantCulture) + "," + eul2.y.ToString(CultureInfo.InvariantCulture) + "," + eul2.z.ToString(CultureInfo.InvariantCulture) + "," +
+                eul3.x.ToString(CultureInfo.InvariantCulture) + "," + eul3.y.ToString(CultureInfo.InvariantCulture) + "," + eul3.z.ToString(CultureInfo.InvariantCulture) + "," +
+                eul4.x.ToString(CultureInfo.InvariantCulture) + "," + eul4.y.ToString(CultureInfo.InvariantCulture) + "," + eul4.z.ToString(CultureInfo.InvariantCulture);
 
-            var re = leftDrag + "," + leftTarget.x + "," + leftTarget.y + "," + leftTarget.z + "," + rightDrag + "," +
-                     rightTarget.x + "," + rightTarget.y + "," + rightTarget.z + "," + str1 + "," + str2;
+            var re = leftDrag + "," + leftTarget.x.ToString(CultureInfo.InvariantCulture) + "," + leftTarget.y.ToString(CultureInfo.InvariantCulture) + "," +
+                     leftTarget.z.ToString(CultureInfo.InvariantCulture) + "," + rightDrag + "," + rightTarget.x.ToString(CultureInfo.InvariantCulture) + "," +
+                     rightTarget.y.ToString(CultureInfo.InvariantCulture) + "," + rightTarget.z.ToString(CultureInfo.InvariantCulture) + "," + str1 + "," + str2;
 
 
             SingleRightArmPoseSet leftPoseSet = character.upperPart.currentLeftAnimPose;
@@ -422,10 +429,10 @@ namespace DraroNor.Core
             // "0,0" stands in for a missing pose, so the field count stays fixed.
             var leftPoseStr = "0,0";
             if (leftPoseSet != null)
-                leftPoseStr = leftPoseSet.code + "," + leftPoseSet.currentAnimTime;
+                leftPoseStr = leftPoseSet.code + "," + leftPoseSet.currentAnimTime.ToString(CultureInfo.InvariantCulture);
             var rightPoseStr = "0,0";
             if (rightPoseSet != null)
-                rightPoseStr = rightPoseSet.code + "," + rightPoseSet.currentAnimTime;
+                rightPoseStr = rightPoseSet.code + "," + rightPoseSet.currentAnimTime.ToString(CultureInfo.InvariantCulture);
 
 
             re += "," + leftPoseStr + "," + rightPoseStr;

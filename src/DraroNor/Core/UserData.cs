@@ -229,9 +229,8 @@ namespace DraroNor.Core
 
                 line = SimpleSecret.DecodeAsString(line);
 
-                // A line whose value itself contains '=' splits into more than two parts and is
-                // skipped. A player name with '=' in it therefore does not load.
-                string[] itemArr = line.Split('=');
+                // Only the first '=' splits: a value such as a player name may hold '=' itself.
+                string[] itemArr = line.Split(new char[] { '=' }, 2);
                 if (itemArr.Length != 2)
                     continue;
 

@@ -219,7 +219,7 @@ namespace DraroNor.Core.Character {
 
         /// <summary>
         /// Toggles the agent; when turning navigation off the obstacle is enabled so other agents
-        /// route around this body.
+        /// route around this body, and turning it on disables it so the agent does not avoid itself.
         /// </summary>
         public void SetUseNavMesh(bool use)
         {
@@ -229,6 +229,10 @@ namespace DraroNor.Core.Character {
             if (!use)
             {
                 navMeshOb.enabled = true;
+            }
+            else
+            {
+                navMeshOb.enabled = false;
             }
         }
 
@@ -448,6 +452,11 @@ namespace DraroNor.Core.Character {
                 // Gravity only accumulates while airborne; the upward jump speed from Move decays
                 // by gravity each physics step.
                 movementDirection.y = movementDirection.y - gravity * Time.fixedDeltaTime;
+            }
+            else if (movementDirection.y < 0)
+            {
+                // On the ground the fall speed is dropped; one step of gravity holds the body down.
+                movementDirection.y = -gravity * Time.fixedDeltaTime;
             }
 
             // rotate the character.

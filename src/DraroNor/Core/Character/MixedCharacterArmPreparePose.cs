@@ -181,6 +181,8 @@ namespace DraroNor.Core.Character
 
             // Vector3 is a struct, so these assignments copy and the source pose is not changed.
             mirror.shoulderAngles = this.shoulderAngles;
+            mirror.shoulderAngles.y = -mirror.shoulderAngles.y;
+            mirror.shoulderAngles.z = -mirror.shoulderAngles.z;
 
             mirror.upperArmAngles = this.upperArmAngles;
             mirror.upperArmAngles.y = -mirror.upperArmAngles.y;
