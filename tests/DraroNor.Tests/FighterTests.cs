@@ -9,7 +9,7 @@ using DraroNor.Example;
 
 namespace DraroNor.Tests
 {
-    /// <summary>Fighters: spawn, input, hits, weapons, robots, local players (issue 5).</summary>
+    /// <summary>Fighters: spawn, input, hits, weapons, robots, local players.</summary>
     public class FighterTests
     {
         static GameScene StartGame(bool localMulti)

@@ -7,7 +7,7 @@ using DraroNor.Example;
 
 namespace DraroNor.Tests
 {
-    /// <summary>The arena hazards (J14) and the laser and factory arenas' crash (J15).</summary>
+    /// <summary>The arena hazards and the laser and factory arenas' crash.</summary>
     public class HazardTests
     {
         /// <summary>A single player game, its arenas rotated until the given one is up.</summary>

@@ -15,7 +15,7 @@ using DraroNor.Example;
 
 namespace DraroNor.Tests
 {
-    /// <summary>A match (J7, J8, J15 to J19, J21): loading, arenas, round clock, crash,
+    /// <summary>A match: loading, arenas, round clock, crash,
     /// scoreboard, next round, pause menu, achievements; and the rules they rest on.</summary>
     public class MatchTests
     {

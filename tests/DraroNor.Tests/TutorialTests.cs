@@ -6,7 +6,7 @@ using DraroNor.Example;
 
 namespace DraroNor.Tests
 {
-    /// <summary>The tutorial (J3): its steps, moved on by the arena's props, and its close.</summary>
+    /// <summary>The tutorial: its steps, moved on by the arena's props, and its close.</summary>
     public class TutorialTests
     {
         /// <summary>The menu, then the tutorial started from it and loaded.</summary>
