@@ -141,8 +141,7 @@ namespace DraroNor.Core.Character {
             // Throw sound is suppressed while dying or dead so it cannot replace the death sound
             // on the shared source.
             if (characterStatus == CHARACTER_STATUS_DYING ||
-                characterStatus == CHARACTER_STATUS_DEAD ||
-                false) return;
+                characterStatus == CHARACTER_STATUS_DEAD) return;
             sound.Stop();
             sound.clip = throwSound;
             var settings = PlayerSetting.GetSettings();

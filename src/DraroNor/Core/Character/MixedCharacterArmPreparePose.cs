@@ -91,8 +91,7 @@ namespace DraroNor.Core.Character
             // -1 marks "no candidate yet", so the first pose is always taken.
             float dist = -1f;
             MixedCharacterArmPreparePose_PW result = null;
-            var poseList = posePrepares;
-            foreach (var pr in poseList)
+            foreach (var pr in posePrepares)
             {
                 var d = Mathf.Abs(pr.y - _y);
                 if (dist < 0 || d < dist)

@@ -143,8 +143,7 @@ namespace DraroNor.Core.Character
 
 
             List<Transform> sourceBones = new List<Transform>();
-            Transform t = lowerPartRoot.transform;
-            sourceBones.Add(t);
+            sourceBones.Add(lowerPartRoot.transform);
             // The root is added explicitly and again by GetComponentsInChildren, which includes
             // itself; the first match wins in lookup, so the duplicate is harmless.
             sourceBones.AddRange(lowerPartRoot.GetComponentsInChildren<Transform>(true));

@@ -356,7 +356,7 @@ namespace DraroNor.Core.Character
             if (weapon == null)
                 return 0;
 
-            return (byte)weapon.code;
+            return weapon.code;
         }
 
 		/// <summary>
@@ -1587,7 +1587,7 @@ namespace DraroNor.Core.Character
                     }
                     else if (isMouseX_Main == false && mouseY < 0)
                     {
-                        animDirType = ((byte)(4));
+                        animDirType = 4;
                         if (Mathf.Abs(mouseX) >= Mathf.Abs(mouseY) * DirAdjust_Min)
                         {
                             if (mouseX > 0)
@@ -1602,7 +1602,7 @@ namespace DraroNor.Core.Character
                     }
                     else if (isMouseX_Main == false && mouseY > 0)
                     {
-                        animDirType = ((byte)(3));
+                        animDirType = 3;
                         if (Mathf.Abs(mouseX) >= Mathf.Abs(mouseY) * DirAdjust_Min)
                         {
                             if (mouseX > 0)
@@ -1733,12 +1733,11 @@ namespace DraroNor.Core.Character
                     float y = (draggingBallLocalPositionToCharacter.y - DRAGGING_CHARACTER_CLAVICLE_CENTER_Y);
                     y = y / DRAGGING_CHARACTER_CLAVICLE_CENTER_Y_TO_ANGLE;
                     // Reach is 1.515 plus the weapon's own extension. For a polearm it is replaced
-                    // by the fixed DRAGGING_CHARACTER_BOUNDS_MULTI of 1.5, so
-                    // draggingBoundsExtension has no effect on polearms.
+                    // by a fixed 1.5, so draggingBoundsExtension has no effect on polearms.
                     float armLength = 1.515f + armWeapon.draggingBoundsExtension;
                     if (isPW)
                     {
-                        armLength = DRAGGING_CHARACTER_BOUNDS_MULTI;
+                        armLength = 1.5f;
                     }
                     // Tilts the forward reach vector by the ball's height above the clavicle
                     // centre, so z shrinks as the arm is raised or lowered. Example: y = 1.79
@@ -1762,7 +1761,7 @@ namespace DraroNor.Core.Character
                     // -0.55 to 0.55, shared by both hands.
                     if (isPW)
                     {
-                        boundMax = DRAGGING_CHARACTER_BOUNDS_Z_FRONT_MIN;
+                        boundMax = 0.55f;
                         boundMin = -0.55f;
                     }
 
