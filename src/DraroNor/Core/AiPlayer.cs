@@ -127,7 +127,7 @@ namespace DraroNor.Core
             }
         }
 
-        public void OnAiMoveUpdate(Vector3 t,bool isM)
+        public void OnAiMoveUpdate(Vector3 target,bool isMoving)
         {
             if (mainCharacter == null)
             {
@@ -135,14 +135,13 @@ namespace DraroNor.Core
             }
             // Within 2.88 units of the target, the nav flag is sent as false, so the character
             // stops path-following once it is close.
-            if (Vector3.Distance(mainCharacter.GetCharacterTransform().position, t) < 2.88f)
+            if (Vector3.Distance(mainCharacter.GetCharacterTransform().position, target) < 2.88f)
             {
-                isM = false;
+                isMoving = false;
             }
-            // Format "isM,x,y,z", e.g. "True,1.5,0,3". SyncShell4_opt_Nav parses it back and needs
+            // Format "isMoving,x,y,z", e.g. "True,1.5,0,3". SyncShell4_opt_Nav parses it back and needs
             // at least 4 fields.
-            string syncStr = isM + "," + t.x.ToString(CultureInfo.InvariantCulture) + "," + t.y.ToString(CultureInfo.InvariantCulture) + "," + t.z.ToString(CultureInfo.InvariantCulture);
-            this.mainCharacterSyncString4 = syncStr;
+            this.mainCharacterSyncString4 = isMoving + "," + target.x.ToString(CultureInfo.InvariantCulture) + "," + target.y.ToString(CultureInfo.InvariantCulture) + "," + target.z.ToString(CultureInfo.InvariantCulture);
         }
         public byte GetMainCharacterCode_ForScore()
         {
@@ -179,8 +178,7 @@ namespace DraroNor.Core
                 return;
             }
 
-            Transform objS = gs.gameManager.GetStartPositionForSiteCode(this.siteCode);
-            this.mainCharacterSyncString1 = this.GetSyncString1_ForInit(objS, 0, 0);
+            this.mainCharacterSyncString1 = this.GetSyncString1_ForInit(gs.gameManager.GetStartPositionForSiteCode(this.siteCode), 0, 0);
         }
 
         public string GetSyncString1_ForInit(Transform t, int weaponId, int throwThingId)
@@ -208,24 +206,24 @@ namespace DraroNor.Core
             byte[] characterCodes = new byte[4];
             Config config = Config.GetConfigSingleton();
             List<CharacterConfig> lscc = config.GetCharacterConfigsAsCopy();
-            int available;
+            int configIndex;
 
             // With four or fewer configs, each config fills one slot in order and the leftover
             // slots get random repeats. For example, 3 configs give codes[0..2] in order and a
             // random one of them in codes[3]. This path assumes at least one config.
             if (lscc.Count <= characterCodes.Length)
             {
-                for (available = 0; available < lscc.Count; available++)
+                for (configIndex = 0; configIndex < lscc.Count; configIndex++)
                 {
-                    characterCodes[available] = lscc[available].code;
+                    characterCodes[configIndex] = lscc[configIndex].code;
                 }
                 int remain = characterCodes.Length - lscc.Count;
                 if (remain > 0)
                 {
                     for (int i = 0; i < remain; i++)
                     {
-                        int z = UnityEngine.Random.Range(0, lscc.Count);
-                        characterCodes[lscc.Count + i] = lscc[z].code;
+                        int randomIndex = UnityEngine.Random.Range(0, lscc.Count);
+                        characterCodes[lscc.Count + i] = lscc[randomIndex].code;
                     }
                 }
             }
@@ -235,9 +233,9 @@ namespace DraroNor.Core
                 // codes are distinct.
                 for (int i = 0; i < characterCodes.Length; i++)
                 {
-                    int z = UnityEngine.Random.Range(0, lscc.Count);
-                    characterCodes[i] = lscc[z].code;
-                    lscc.RemoveAt(z);
+                    int randomIndex = UnityEngine.Random.Range(0, lscc.Count);
+                    characterCodes[i] = lscc[randomIndex].code;
+                    lscc.RemoveAt(randomIndex);
                 }
             }
             // Stored as "a,b,c,d" so it can travel as a single SyncVar string.
@@ -357,7 +355,7 @@ namespace DraroNor.Core
         {
             GameManager gameManager = GameScene.GetGameSceneSingleton().gameManager;
             // Input is dropped unless the game status is 1, and also before the character exists.
-            if (gameManager == null || gameManager.GetGameStatus() != 1)
+            if (gameManager == null || gameManager.GetGameStatus() != GameManager.GAME_STATUS_RUNNING)
             {
                 return;
             }
@@ -367,15 +365,13 @@ namespace DraroNor.Core
             }
             this.mainCharacter.PerformStateKeyChanged(mouseX, mouseY, leftMouse, rightMouse);
             // The aim and attack input is applied on the server first. Then its resulting state
-            // goes out in string 1, the move and jump input in string 2, and the climb and drag
+            // goes out in string 1, the move and jump input in string 2, and the arm and drag
             // state in string 3.
             this.mainCharacterSyncString1 = this.mainCharacter.GetSyncString1();
 
             // A SyncVar only sends, and its hook only fires, when the value really changes. A move
             // string equal to the last one is not sent again: the clients keep the move they have.
-            string newSync = vertical.ToString(CultureInfo.InvariantCulture) + "," + horizontal.ToString(CultureInfo.InvariantCulture) + "," + jump;
-
-            this.mainCharacterSyncString2 = newSync;
+            this.mainCharacterSyncString2 = vertical.ToString(CultureInfo.InvariantCulture) + "," + horizontal.ToString(CultureInfo.InvariantCulture) + "," + jump;
             this.mainCharacterSyncString3 = this.mainCharacter.GetSyncString3();
         }
 
@@ -454,10 +450,10 @@ namespace DraroNor.Core
             float rY = float.Parse(strArr[5], CultureInfo.InvariantCulture);
             float rZ = float.Parse(strArr[6], CultureInfo.InvariantCulture);
             int wId = int.Parse(strArr[7]);
-            int sc = int.Parse(strArr[8]);
-            Vector3 elo = new Vector3(pX, pY, pZ);
-            Vector3 alo = new Vector3(rX, rY, rZ);
-            shell.ParseSync1(hp, elo, alo,wId,sc);
+            int throwThingId = int.Parse(strArr[8]);
+            Vector3 position = new Vector3(pX, pY, pZ);
+            Vector3 rotation = new Vector3(rX, rY, rZ);
+            shell.ParseSync1(hp, position, rotation,wId,throwThingId);
         }
 
         private void SyncShell2_opt_movejump(string str, SubCharacterShell shell)
@@ -474,10 +470,10 @@ namespace DraroNor.Core
 
             string[] strArr = str.Split(',');
 
-            float mouseX = float.Parse(strArr[0], CultureInfo.InvariantCulture);
-            float mouseY = float.Parse(strArr[1], CultureInfo.InvariantCulture);
+            float vertical = float.Parse(strArr[0], CultureInfo.InvariantCulture);
+            float horizontal = float.Parse(strArr[1], CultureInfo.InvariantCulture);
             bool jump = bool.Parse(strArr[2]);
-            shell.PerformStateKeyChanged(mouseX, mouseY, jump);
+            shell.PerformStateKeyChanged(vertical, horizontal, jump);
         }
 
         private void SyncShell3_opt_dragging(string str, SubCharacterShell shell)
@@ -496,53 +492,53 @@ namespace DraroNor.Core
             string[] strArr = str.Split(',');
 
             bool leftMouse = bool.Parse(strArr[0]);
-            float vertical = float.Parse(strArr[1], CultureInfo.InvariantCulture);
-            float horizontal = float.Parse(strArr[2], CultureInfo.InvariantCulture);
-            float rotX = float.Parse(strArr[3], CultureInfo.InvariantCulture);
-            bool isClimb = bool.Parse(strArr[4]);
-            float isClimbRotX = float.Parse(strArr[5], CultureInfo.InvariantCulture);
-            float isClimbRotY = float.Parse(strArr[6], CultureInfo.InvariantCulture);
-            float isClimbRotZ = float.Parse(strArr[7], CultureInfo.InvariantCulture);
-            float climbTopPlaneX = float.Parse(strArr[8], CultureInfo.InvariantCulture);
-            float climbTopPlaneY = float.Parse(strArr[9], CultureInfo.InvariantCulture);
-            float climbTopPlaneZ = float.Parse(strArr[10], CultureInfo.InvariantCulture);
-            float climbX = float.Parse(strArr[11], CultureInfo.InvariantCulture);
-            float climbY = float.Parse(strArr[12], CultureInfo.InvariantCulture);
-            float climbZ = float.Parse(strArr[13], CultureInfo.InvariantCulture);
-            float climbAnimX = float.Parse(strArr[14], CultureInfo.InvariantCulture);
-            float climbAnimY = float.Parse(strArr[15], CultureInfo.InvariantCulture);
-            float climbAnimZ = float.Parse(strArr[16], CultureInfo.InvariantCulture);
-            float runClimbRotX = float.Parse(strArr[17], CultureInfo.InvariantCulture);
-            float runClimbRotY = float.Parse(strArr[18], CultureInfo.InvariantCulture);
-            float runClimbRotZ = float.Parse(strArr[19], CultureInfo.InvariantCulture);
-            float runClimbMoveX = float.Parse(strArr[20], CultureInfo.InvariantCulture);
-            float runClimbMoveY = float.Parse(strArr[21], CultureInfo.InvariantCulture);
-            float runClimbMoveZ = float.Parse(strArr[22], CultureInfo.InvariantCulture);
-            float runClimbIdealX = float.Parse(strArr[23], CultureInfo.InvariantCulture);
-            float runClimbIdealY = float.Parse(strArr[24], CultureInfo.InvariantCulture);
-            float runClimbIdealZ = float.Parse(strArr[25], CultureInfo.InvariantCulture);
-            float climbIk1X = float.Parse(strArr[26], CultureInfo.InvariantCulture);
-            float climbIk1Y = float.Parse(strArr[27], CultureInfo.InvariantCulture);
-            float climbIk1Z = float.Parse(strArr[28], CultureInfo.InvariantCulture);
-            float climbIk2X = float.Parse(strArr[29], CultureInfo.InvariantCulture);
-            float climbIk2Y = float.Parse(strArr[30], CultureInfo.InvariantCulture);
-            float climbIk2Z = float.Parse(strArr[31], CultureInfo.InvariantCulture);
-            byte val4 = byte.Parse(strArr[32]);
-            float val5 = float.Parse(strArr[33], CultureInfo.InvariantCulture);
-            byte val6 = byte.Parse(strArr[34]);
-            float breakSpeed = float.Parse(strArr[35], CultureInfo.InvariantCulture);
-            shell.PerformStateKeyChanged(leftMouse, isClimb,
-                new Vector3(vertical, horizontal, rotX),
-                new Vector3(isClimbRotX, isClimbRotY, isClimbRotZ),
-                new Vector3(climbTopPlaneX, climbTopPlaneY, climbTopPlaneZ),
-                new Vector3(climbX, climbY, climbZ),
-                new Vector3(climbAnimX, climbAnimY, climbAnimZ),
-                new Vector3(runClimbRotX, runClimbRotY, runClimbRotZ),
-                new Vector3(runClimbMoveX, runClimbMoveY, runClimbMoveZ),
-                new Vector3(runClimbIdealX, runClimbIdealY, runClimbIdealZ),
-                new Vector3(climbIk1X, climbIk1Y, climbIk1Z),
-                new Vector3(climbIk2X, climbIk2Y, climbIk2Z),
-                val4, val5, val6, breakSpeed);
+            float leftBallX = float.Parse(strArr[1], CultureInfo.InvariantCulture);
+            float leftBallY = float.Parse(strArr[2], CultureInfo.InvariantCulture);
+            float leftBallZ = float.Parse(strArr[3], CultureInfo.InvariantCulture);
+            bool rightMouse = bool.Parse(strArr[4]);
+            float rightBallX = float.Parse(strArr[5], CultureInfo.InvariantCulture);
+            float rightBallY = float.Parse(strArr[6], CultureInfo.InvariantCulture);
+            float rightBallZ = float.Parse(strArr[7], CultureInfo.InvariantCulture);
+            float leftArm1X = float.Parse(strArr[8], CultureInfo.InvariantCulture);
+            float leftArm1Y = float.Parse(strArr[9], CultureInfo.InvariantCulture);
+            float leftArm1Z = float.Parse(strArr[10], CultureInfo.InvariantCulture);
+            float leftArm2X = float.Parse(strArr[11], CultureInfo.InvariantCulture);
+            float leftArm2Y = float.Parse(strArr[12], CultureInfo.InvariantCulture);
+            float leftArm2Z = float.Parse(strArr[13], CultureInfo.InvariantCulture);
+            float leftArm3X = float.Parse(strArr[14], CultureInfo.InvariantCulture);
+            float leftArm3Y = float.Parse(strArr[15], CultureInfo.InvariantCulture);
+            float leftArm3Z = float.Parse(strArr[16], CultureInfo.InvariantCulture);
+            float leftArm4X = float.Parse(strArr[17], CultureInfo.InvariantCulture);
+            float leftArm4Y = float.Parse(strArr[18], CultureInfo.InvariantCulture);
+            float leftArm4Z = float.Parse(strArr[19], CultureInfo.InvariantCulture);
+            float rightArm1X = float.Parse(strArr[20], CultureInfo.InvariantCulture);
+            float rightArm1Y = float.Parse(strArr[21], CultureInfo.InvariantCulture);
+            float rightArm1Z = float.Parse(strArr[22], CultureInfo.InvariantCulture);
+            float rightArm2X = float.Parse(strArr[23], CultureInfo.InvariantCulture);
+            float rightArm2Y = float.Parse(strArr[24], CultureInfo.InvariantCulture);
+            float rightArm2Z = float.Parse(strArr[25], CultureInfo.InvariantCulture);
+            float rightArm3X = float.Parse(strArr[26], CultureInfo.InvariantCulture);
+            float rightArm3Y = float.Parse(strArr[27], CultureInfo.InvariantCulture);
+            float rightArm3Z = float.Parse(strArr[28], CultureInfo.InvariantCulture);
+            float rightArm4X = float.Parse(strArr[29], CultureInfo.InvariantCulture);
+            float rightArm4Y = float.Parse(strArr[30], CultureInfo.InvariantCulture);
+            float rightArm4Z = float.Parse(strArr[31], CultureInfo.InvariantCulture);
+            byte leftPoseCode = byte.Parse(strArr[32]);
+            float leftPoseTime = float.Parse(strArr[33], CultureInfo.InvariantCulture);
+            byte rightPoseCode = byte.Parse(strArr[34]);
+            float rightPoseTime = float.Parse(strArr[35], CultureInfo.InvariantCulture);
+            shell.PerformStateKeyChanged(leftMouse, rightMouse,
+                new Vector3(leftBallX, leftBallY, leftBallZ),
+                new Vector3(rightBallX, rightBallY, rightBallZ),
+                new Vector3(leftArm1X, leftArm1Y, leftArm1Z),
+                new Vector3(leftArm2X, leftArm2Y, leftArm2Z),
+                new Vector3(leftArm3X, leftArm3Y, leftArm3Z),
+                new Vector3(leftArm4X, leftArm4Y, leftArm4Z),
+                new Vector3(rightArm1X, rightArm1Y, rightArm1Z),
+                new Vector3(rightArm2X, rightArm2Y, rightArm2Z),
+                new Vector3(rightArm3X, rightArm3Y, rightArm3Z),
+                new Vector3(rightArm4X, rightArm4Y, rightArm4Z),
+                leftPoseCode, leftPoseTime, rightPoseCode, rightPoseTime);
         }
         void FixedUpdate()
         {
@@ -564,7 +560,7 @@ namespace DraroNor.Core
         private void CmdC2SCharacterWeaponKey(byte subSiteCode)
         {
             GameManager gameManager = GameScene.GetGameSceneSingleton().gameManager;
-            if (gameManager == null || gameManager.GetGameStatus() != 1)
+            if (gameManager == null || gameManager.GetGameStatus() != GameManager.GAME_STATUS_RUNNING)
             {
                 return;
             }
@@ -687,8 +683,6 @@ namespace DraroNor.Core
                 GameObject.DestroyObject(mc.gameObject);
             }
             this.mainCharacter = null;
-
-            this.mainCharacter = null;
             // A null string 1 is also what ReInitCharacter checks to know the old character is
             // gone.
             this.mainCharacterSyncString1 = null;
@@ -718,8 +712,7 @@ namespace DraroNor.Core
             this.AssignSubCharacterCodes();
             GameScene gs = GameScene.GetGameSceneSingleton();
 
-            Transform objS = gs.gameManager.GetStartPositionForSiteCode(this.siteCode);
-            this.mainCharacterSyncString1 = this.GetSyncString1_ForInit(objS, 0, 0);
+            this.mainCharacterSyncString1 = this.GetSyncString1_ForInit(gs.gameManager.GetStartPositionForSiteCode(this.siteCode), 0, 0);
             // This value only has to differ from the last one, so the time is joined with a random
             // number. The change fires OnMainCharacterSyncStr99Changed on clients, which rebuilds
             // the character after DeleteCharacter.

@@ -625,8 +625,7 @@ namespace DraroNor.Core
         {
             byte[] codes = new byte[4];
             DecodeStringToCharacterCodes(codes, subCharacterCodes);
-            byte mainCharacterCode = codes[siteCode - 1];
-            return mainCharacterCode;
+            return codes[siteCode - 1];
         }
         #endregion
 
@@ -699,7 +698,7 @@ namespace DraroNor.Core
             GameManager gm = GameScene.GetGameSceneSingleton().gameManager;
             // Input is ignored unless the game is in status 1, so no one moves before the start or
             // after the end.
-            if (gm == null || gm.GetGameStatus() != 1)
+            if (gm == null || gm.GetGameStatus() != GameManager.GAME_STATUS_RUNNING)
             {
                 return;
             }
@@ -762,18 +761,18 @@ namespace DraroNor.Core
             // would throw here, but it is only passed once a shell exists.
             string[] strs = str.Split(',');
             int hp = int.Parse(strs[0]);
-            float f1 = float.Parse(strs[1], CultureInfo.InvariantCulture);
-            float f2 = float.Parse(strs[2], CultureInfo.InvariantCulture);
-            float f3 = float.Parse(strs[3], CultureInfo.InvariantCulture);
-            float f4 = float.Parse(strs[4], CultureInfo.InvariantCulture);
-            float f5 = float.Parse(strs[5], CultureInfo.InvariantCulture);
-            float f6 = float.Parse(strs[6], CultureInfo.InvariantCulture);
+            float px = float.Parse(strs[1], CultureInfo.InvariantCulture);
+            float py = float.Parse(strs[2], CultureInfo.InvariantCulture);
+            float pz = float.Parse(strs[3], CultureInfo.InvariantCulture);
+            float rx = float.Parse(strs[4], CultureInfo.InvariantCulture);
+            float ry = float.Parse(strs[5], CultureInfo.InvariantCulture);
+            float rz = float.Parse(strs[6], CultureInfo.InvariantCulture);
             
             int w_id = int.Parse(strs[7]);
             int t_id = int.Parse(strs[8]);
             
-            Vector3 p = new Vector3(f1, f2, f3);
-            Vector3 r = new Vector3(f4, f5, f6);
+            Vector3 p = new Vector3(px, py, pz);
+            Vector3 r = new Vector3(rx, ry, rz);
             shell.ParseSync1(hp, p, r, w_id, t_id);
         }
         /// <summary>
@@ -808,27 +807,27 @@ namespace DraroNor.Core
             // Expects at least 36 fields in this exact order from GetSyncString3. Adding or moving
             // a field must be done on both sides.
             string[] strs = str.Split(',');
-            bool lm = bool.Parse(strs[0]);
-            float mx = float.Parse(strs[1], CultureInfo.InvariantCulture);
-            float my = float.Parse(strs[2], CultureInfo.InvariantCulture);
-            float m3 = float.Parse(strs[3], CultureInfo.InvariantCulture);
-            bool rm = bool.Parse(strs[4]);
-            float kx1 = float.Parse(strs[5], CultureInfo.InvariantCulture);
-            float kx2 = float.Parse(strs[6], CultureInfo.InvariantCulture);
-            float kx3 = float.Parse(strs[7], CultureInfo.InvariantCulture);
-            Vector3 kr = new Vector3(float.Parse(strs[8], CultureInfo.InvariantCulture), float.Parse(strs[9], CultureInfo.InvariantCulture), float.Parse(strs[10], CultureInfo.InvariantCulture));
-            Vector3 hp1 = new Vector3(float.Parse(strs[11], CultureInfo.InvariantCulture), float.Parse(strs[12], CultureInfo.InvariantCulture), float.Parse(strs[13], CultureInfo.InvariantCulture));
-            Vector3 hp2 = new Vector3(float.Parse(strs[14], CultureInfo.InvariantCulture), float.Parse(strs[15], CultureInfo.InvariantCulture), float.Parse(strs[16], CultureInfo.InvariantCulture));
-            Vector3 hp3 = new Vector3(float.Parse(strs[17], CultureInfo.InvariantCulture), float.Parse(strs[18], CultureInfo.InvariantCulture), float.Parse(strs[19], CultureInfo.InvariantCulture));
-            Vector3 hp4 = new Vector3(float.Parse(strs[20], CultureInfo.InvariantCulture), float.Parse(strs[21], CultureInfo.InvariantCulture), float.Parse(strs[22], CultureInfo.InvariantCulture));
-            Vector3 pt1 = new Vector3(float.Parse(strs[23], CultureInfo.InvariantCulture), float.Parse(strs[24], CultureInfo.InvariantCulture), float.Parse(strs[25], CultureInfo.InvariantCulture));
-            Vector3 pt2 = new Vector3(float.Parse(strs[26], CultureInfo.InvariantCulture), float.Parse(strs[27], CultureInfo.InvariantCulture), float.Parse(strs[28], CultureInfo.InvariantCulture));
-            Vector3 pt3 = new Vector3(float.Parse(strs[29], CultureInfo.InvariantCulture), float.Parse(strs[30], CultureInfo.InvariantCulture), float.Parse(strs[31], CultureInfo.InvariantCulture));
-            byte state = byte.Parse(strs[32]);
-            float power = float.Parse(strs[33], CultureInfo.InvariantCulture);
-            byte throwableIndex = byte.Parse(strs[34]);
-            float angle = float.Parse(strs[35], CultureInfo.InvariantCulture);
-            shell.PerformStateKeyChanged(lm, rm, new Vector3(mx, my, m3), new Vector3(kx1, kx2, kx3), kr, hp1, hp2, hp3, hp4, pt1, pt2, pt3, state, power, throwableIndex, angle);
+            bool leftMouse = bool.Parse(strs[0]);
+            float leftBallX = float.Parse(strs[1], CultureInfo.InvariantCulture);
+            float leftBallY = float.Parse(strs[2], CultureInfo.InvariantCulture);
+            float leftBallZ = float.Parse(strs[3], CultureInfo.InvariantCulture);
+            bool rightMouse = bool.Parse(strs[4]);
+            float rightBallX = float.Parse(strs[5], CultureInfo.InvariantCulture);
+            float rightBallY = float.Parse(strs[6], CultureInfo.InvariantCulture);
+            float rightBallZ = float.Parse(strs[7], CultureInfo.InvariantCulture);
+            Vector3 leftArm1 = new Vector3(float.Parse(strs[8], CultureInfo.InvariantCulture), float.Parse(strs[9], CultureInfo.InvariantCulture), float.Parse(strs[10], CultureInfo.InvariantCulture));
+            Vector3 leftArm2 = new Vector3(float.Parse(strs[11], CultureInfo.InvariantCulture), float.Parse(strs[12], CultureInfo.InvariantCulture), float.Parse(strs[13], CultureInfo.InvariantCulture));
+            Vector3 leftArm3 = new Vector3(float.Parse(strs[14], CultureInfo.InvariantCulture), float.Parse(strs[15], CultureInfo.InvariantCulture), float.Parse(strs[16], CultureInfo.InvariantCulture));
+            Vector3 leftArm4 = new Vector3(float.Parse(strs[17], CultureInfo.InvariantCulture), float.Parse(strs[18], CultureInfo.InvariantCulture), float.Parse(strs[19], CultureInfo.InvariantCulture));
+            Vector3 rightArm1 = new Vector3(float.Parse(strs[20], CultureInfo.InvariantCulture), float.Parse(strs[21], CultureInfo.InvariantCulture), float.Parse(strs[22], CultureInfo.InvariantCulture));
+            Vector3 rightArm2 = new Vector3(float.Parse(strs[23], CultureInfo.InvariantCulture), float.Parse(strs[24], CultureInfo.InvariantCulture), float.Parse(strs[25], CultureInfo.InvariantCulture));
+            Vector3 rightArm3 = new Vector3(float.Parse(strs[26], CultureInfo.InvariantCulture), float.Parse(strs[27], CultureInfo.InvariantCulture), float.Parse(strs[28], CultureInfo.InvariantCulture));
+            Vector3 rightArm4 = new Vector3(float.Parse(strs[29], CultureInfo.InvariantCulture), float.Parse(strs[30], CultureInfo.InvariantCulture), float.Parse(strs[31], CultureInfo.InvariantCulture));
+            byte leftPoseCode = byte.Parse(strs[32]);
+            float leftPoseTime = float.Parse(strs[33], CultureInfo.InvariantCulture);
+            byte rightPoseCode = byte.Parse(strs[34]);
+            float rightPoseTime = float.Parse(strs[35], CultureInfo.InvariantCulture);
+            shell.PerformStateKeyChanged(leftMouse, rightMouse, new Vector3(leftBallX, leftBallY, leftBallZ), new Vector3(rightBallX, rightBallY, rightBallZ), leftArm1, leftArm2, leftArm3, leftArm4, rightArm1, rightArm2, rightArm3, rightArm4, leftPoseCode, leftPoseTime, rightPoseCode, rightPoseTime);
         }
         #endregion
 
@@ -854,7 +853,7 @@ namespace DraroNor.Core
         private void CmdC2SCharacterWeaponKey(byte subSiteCode)
         {
             GameManager gm = GameScene.GetGameSceneSingleton().gameManager;
-            if (gm == null || gm.GetGameStatus() != 1)
+            if (gm == null || gm.GetGameStatus() != GameManager.GAME_STATUS_RUNNING)
             {
                 return;
             }

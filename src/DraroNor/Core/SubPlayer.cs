@@ -52,9 +52,7 @@ namespace DraroNor.Core
 
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            bool old = base.OnSerialize(writer, forceAll);
-
-            return old;
+            return base.OnSerialize(writer, forceAll);
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)
