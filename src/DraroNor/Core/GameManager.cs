@@ -73,7 +73,7 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 	private bool showScoreboardDelay_bool;
 
 	//Sum should count for a game turn
-	private float gameTimeLimitCount_kkk;
+	private float gameTimeLimitCount;
 	public bool gameTimeLimit_countStart;
 
 	private bool alarmed;
@@ -126,14 +126,14 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 				// Once the end delay has begun, this branch is skipped, so a win is awarded at
 				// most once per round.
 				if(!showScoreboardDelay_bool){
-					int count = HowManyPlayerInGame();
-					int count2 = HowManyPlayerLiveInGame();
-					if(count2 <=0){
+					int playerCount = HowManyPlayerInGame();
+					int liveCount = HowManyPlayerLiveInGame();
+					if(liveCount <=0){
 						//Someone kill the last one !
 						showScoreboardDelay_bool = true;
 						showScoreboardDelay_timeCount = 0;
-					}else if(count2 <=1 && count > 1){
-						if(count2 == 1){
+					}else if(liveCount <=1 && playerCount > 1){
+						if(liveCount == 1){
 							SomeOneWinABattle();
 						}
 						showScoreboardDelay_bool = true;
@@ -151,12 +151,12 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 				}else{
 					// With GAME_TURN_MAX_TIME = 180, the alarm plays once at 170 s and the arena
 					// crashes at 180 s, counted from when the clock started.
-					if(gameTimeLimitCount_kkk >= GAME_TURN_MAX_TIME){
+					if(gameTimeLimitCount >= GAME_TURN_MAX_TIME){
 						//Over Time
 						InvokeCrashScene();
 					}else{
-						gameTimeLimitCount_kkk += Time.fixedDeltaTime;
-						if(gameTimeLimitCount_kkk + 10 >= GAME_TURN_MAX_TIME){
+						gameTimeLimitCount += Time.fixedDeltaTime;
+						if(gameTimeLimitCount + 10 >= GAME_TURN_MAX_TIME){
 							if(!alarmed){
 								alarmed = true;
 								RpcServerToClientNoticeClientsAlarm();
@@ -351,9 +351,8 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 		if(allRobots == null){
 			allRobots = new List<AiPlayer>();
 		}
-		GameObject aiplayer = (GameObject)Object.Instantiate(aiPlayerPrefab);
-		AiPlayer p = aiplayer.GetComponent<AiPlayer>();
-		allRobots.Add(p);
+		GameObject aiplayer = Object.Instantiate(aiPlayerPrefab);
+		allRobots.Add(aiplayer.GetComponent<AiPlayer>());
 		NetworkServer.Spawn(aiplayer);
 	}
 
@@ -398,10 +397,10 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 			if(ts <= 0){
 				return;
 			}
-			GameObject aiplayer = (GameObject)Object.Instantiate(subPlayerPrefab);
-			SubPlayer sp = aiplayer.GetComponent<SubPlayer>();
+			GameObject subPlayer = Object.Instantiate(subPlayerPrefab);
+			SubPlayer sp = subPlayer.GetComponent<SubPlayer>();
 			sp.CreateKeyProcessor(ctrlCode);
-			NetworkServer.Spawn(aiplayer);
+			NetworkServer.Spawn(subPlayer);
 
 		}
 			break;
@@ -446,8 +445,7 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 		// before any repeats, and the refill cannot start with the previous arena. At least one
 		// scene config must exist.
 		if(validSceneConfigs == null || validSceneConfigs.Count == 0){
-			Config cfg = Config.GetConfigSingleton();
-			validSceneConfigs = cfg.GetSceneConfigsAsCopy();
+			validSceneConfigs = Config.GetConfigSingleton().GetSceneConfigsAsCopy();
 			if(validSceneConfigs.Count > 1){
 				if(currentSceneModuleCode > 0){
 					List<SceneConfig> newList = new List<SceneConfig>();
@@ -472,9 +470,7 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 	public override void OnStartClient(){
 		base.OnStartClient();
 		if(currentSceneModuleCode > 0){
-			Config cfg = Config.GetConfigSingleton();
-			SceneConfig sceneCfg = cfg.GetSceneConfigByCode(currentSceneModuleCode);
-			CreateScene(sceneCfg);
+			CreateScene(Config.GetConfigSingleton().GetSceneConfigByCode(currentSceneModuleCode));
 		}
 	}
 
@@ -498,9 +494,7 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 		// the previous arena.
 		if(currentSceneModuleCode == sceneCode)return;
 		currentSceneModuleCode = sceneCode;
-		Config cfg = Config.GetConfigSingleton();
-		SceneConfig sceneCfg = cfg.GetSceneConfigByCode(currentSceneModuleCode);
-		CreateScene(sceneCfg);
+		CreateScene(Config.GetConfigSingleton().GetSceneConfigByCode(currentSceneModuleCode));
 	}
 
 	/// <summary>
@@ -630,8 +624,8 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 				
 			}
 
-			GameObject[] players2 = GameObject.FindGameObjectsWithTag("Player");
-			foreach(GameObject player in players2){
+			GameObject[] playersToSave = GameObject.FindGameObjectsWithTag("Player");
+			foreach(GameObject player in playersToSave){
 				GamePlayer ngp = player.GetComponent<GamePlayer>();
 				AiPlayer ncp = player.GetComponent<AiPlayer>();
 				if(ngp == null && ncp == null){
@@ -831,7 +825,7 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 		timeCount = 0;
 		showScoreboardDelay_timeCount = 0;
 		showScoreboardDelay_bool = false;
-		gameTimeLimitCount_kkk = 0;
+		gameTimeLimitCount = 0;
 		alarmed = false;
 		gameTimeLimit_countStart = false;
 
@@ -923,7 +917,7 @@ public class GameManager : NetworkBehaviour, SceneModuleManagerCallback{
 		timeCount = 0;
 		showScoreboardDelay_timeCount = 0;
 		showScoreboardDelay_bool = false;
-		gameTimeLimitCount_kkk = 0;
+		gameTimeLimitCount = 0;
 		alarmed = false;
 		gameTimeLimit_countStart = false;
 		System.GC.Collect();

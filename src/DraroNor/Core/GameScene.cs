@@ -204,13 +204,13 @@ namespace DraroNor.Core
             OnGameFistStartBegan();
         }
 
-        public void SetMainCameraFollowing(Transform tt)
+        public void SetMainCameraFollowing(Transform target)
         {
             SceneModuleManager sceneModule = gameManager.GetCurrentSceneModuleManager();
             // 设置相机目标
             mainCamera.gameObject.SetActive(true);
             RPGCamera rpgCam = mainCamera.GetComponent<RPGCamera>();
-            rpgCam.ReinitAsTargetFollowing(tt, sceneModule.cameraHorizontalMin, sceneModule.cameraHorizontalMax);
+            rpgCam.ReinitAsTargetFollowing(target, sceneModule.cameraHorizontalMin, sceneModule.cameraHorizontalMax);
         }
 
         protected virtual void OnGameFistStartBegan()
@@ -343,7 +343,7 @@ namespace DraroNor.Core
                 {
                     return false;
                 }
-                if (inst.gameManager.GetGameStatus() != 1)
+                if (inst.gameManager.GetGameStatus() != GameManager.GAME_STATUS_RUNNING)
                 {
                     return false;
                 }

@@ -119,8 +119,7 @@ namespace DraroNor.Core
 
         public void Save()
         {
-            string filename = Application.persistentDataPath + "/userdata";
-            SaveUserData(filename);
+            SaveUserData(Application.persistentDataPath + "/userdata");
         }
 
         /// <summary>
@@ -163,8 +162,7 @@ namespace DraroNor.Core
             StreamWriter sw = null;
             sw = File.CreateText(filename);
 
-            string magicCode = APP_MAGIC_CODE;
-            sw.WriteLine(SimpleSecret.EncodeString(magicCode));
+            sw.WriteLine(SimpleSecret.EncodeString(APP_MAGIC_CODE));
 
             sw.WriteLine(SimpleSecret.EncodeString(KEY_WEARING_HAT + "=" + hat));
             sw.WriteLine(SimpleSecret.EncodeString(KEY_WEARING_GLASSES + "=" + glasses));

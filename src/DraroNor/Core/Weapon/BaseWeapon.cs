@@ -90,8 +90,7 @@ namespace DraroNor.Core.Weapon
                     {
                         for (int k = 0; k < joints.Length; k++)
                         {
-                            Joint joint = joints[k];
-                            UnityEngine.Object.Destroy(joint);
+                            UnityEngine.Object.Destroy(joints[k]);
                         }
                     }
 
@@ -204,8 +203,7 @@ namespace DraroNor.Core.Weapon
                     {
                         for (int k = 0; k < joints.Length; k++)
                         {
-                            Joint joint = joints[k];
-                            UnityEngine.Object.Destroy(joint);
+                            UnityEngine.Object.Destroy(joints[k]);
                         }
                     }
 
