@@ -75,15 +75,15 @@ public class Ai : MonoBehaviour {
     void deside(){
         GameManager gm = GameScene.GetGameSceneSingleton ().gameManager;
         SceneModuleManager scenemm = gm == null ? null : gm.GetCurrentSceneModuleManager ();
-        if (gm == null || scenemm == null || gm.GetGameStatus() != 1) {
+        if (gm == null || scenemm == null || gm.GetGameStatus() != GameManager.GAME_STATUS_RUNNING) {
             return;
         }
         if (this.aicallback == null || !this.aicallback.OnIsServer ()) {
             return;
         }
 
-        Transform t2 = aicallback.GetMainCharacterTransform ();
-        if (t2 == null) {
+        Transform selfTransform = aicallback.GetMainCharacterTransform ();
+        if (selfTransform == null) {
             return;
         }
 
@@ -119,7 +119,7 @@ public class Ai : MonoBehaviour {
         decide_gap_timecount = 0.1f;
 
         if (this.aicallback.HasWeapon_AI ()) {
-            Decide_AshasWeapon (t2);
+            Decide_AshasWeapon (selfTransform);
         } else {
             //已经没有武器了
             BaseWeapon target_w = null;
@@ -134,7 +134,7 @@ public class Ai : MonoBehaviour {
                     continue;
                 }
 
-                float dis = Mathf.Abs (Vector3.Distance (w.transform.position, t2.position));
+                float dis = Mathf.Abs (Vector3.Distance (w.transform.position, selfTransform.position));
 
                 if (target_w == null || dis < target_w_distance) {
                     target_w = w;
@@ -143,7 +143,7 @@ public class Ai : MonoBehaviour {
             }
 
             if (target_w == null || target_w_distance >= Ai.WEAPON_TOO_FAR) {
-                Decide_AshasWeapon (t2);
+                Decide_AshasWeapon (selfTransform);
             } else {
                 if (target_w_distance <= Ai.WEAPON_VERY_NEAR) {
                     decide_pick ();
@@ -154,24 +154,24 @@ public class Ai : MonoBehaviour {
                     if (r >= 10) {
                         MoveTo(target_w.transform);
                     } else {
-                        Decide_AshasWeapon (t2);
+                        Decide_AshasWeapon (selfTransform);
                     }
                 }else if(target_w_distance <= Ai.WEAPON_ALITTLE_FAR) {
                     int r = UnityEngine.Random.Range (1, 100);
                     if (r >= 25) {
                         MoveTo(target_w.transform);
                     } else {
-                        Decide_AshasWeapon (t2);
+                        Decide_AshasWeapon (selfTransform);
                     }
                 } else {
-                    Decide_AshasWeapon (t2);
+                    Decide_AshasWeapon (selfTransform);
                 }
             }
         }
     }
 
     // 已经有武器了
-    private void Decide_AshasWeapon(Transform t2){
+    private void Decide_AshasWeapon(Transform selfTransform){
 
         AiPlayer nearestAi = null;
 
@@ -187,25 +187,25 @@ public class Ai : MonoBehaviour {
         players = GameObject.FindGameObjectsWithTag ("Player"); 
         foreach(GameObject p in players){
             GamePlayer gp = p.GetComponent<GamePlayer>();
-            AiPlayer ai2 = p.GetComponent<AiPlayer> ();
-            if (gp == null && ai2 == null) {
+            AiPlayer ai = p.GetComponent<AiPlayer> ();
+            if (gp == null && ai == null) {
                 continue;
             }
             // Objects with an invalid character or hp at or below zero are never targeted.
             if (gp != null && (!gp.ValidCharacter () || gp.GetHp () <= 0)) {
                 continue;
             }
-            if (ai2 != null && (!ai2.ValidCharacter () || ai2.GetHp () <= 0)) {
+            if (ai != null && (!ai.ValidCharacter () || ai.GetHp () <= 0)) {
                 continue;
             }
 
             // An object carrying both components is handled only as a GamePlayer.
             if (gp != null) {
-                Transform t1 = gp.GetMainCharacterTransform ();
-                if (t1 == null) {
+                Transform otherTransform = gp.GetMainCharacterTransform ();
+                if (otherTransform == null) {
                     continue;
                 }
-                float disnce = Mathf.Abs (Vector3.Distance (t1.position, t2.position));
+                float disnce = Mathf.Abs (Vector3.Distance (otherTransform.position, selfTransform.position));
                 allGpList.Add (gp);
                 if (nearestGamePlayer == null) {
                     nearestGamePlayer = gp;
@@ -214,23 +214,23 @@ public class Ai : MonoBehaviour {
                     nearestGamePlayer = gp;
                     nearestGamePlayer_distance = disnce;
                 }
-            } else if (ai2 != null) {
-                Transform t1 = ai2.GetMainCharacterTransform ();
-                if (t1 == null) {
+            } else if (ai != null) {
+                Transform otherTransform = ai.GetMainCharacterTransform ();
+                if (otherTransform == null) {
                     continue;
                 }
                 // AiPlayers sharing this bot's site code are skipped. GamePlayers get no such
                 // check.
-                if (ai2.GetSiteCode () == this.aicallback.GetSiteCode ()) {
+                if (ai.GetSiteCode () == this.aicallback.GetSiteCode ()) {
                     continue;
                 }
-                allAiList.Add (ai2);
-                float disnce = Mathf.Abs (Vector3.Distance (t1.position, t2.position));
+                allAiList.Add (ai);
+                float disnce = Mathf.Abs (Vector3.Distance (otherTransform.position, selfTransform.position));
                 if (nearestAi == null) {
-                    nearestAi = ai2;
+                    nearestAi = ai;
                     nearestAi_distance = disnce;
                 } else if (disnce < nearestAi_distance) {
-                    nearestAi = ai2;
+                    nearestAi = ai;
                     nearestAi_distance = disnce;
                 }
             }
@@ -242,26 +242,26 @@ public class Ai : MonoBehaviour {
 
         // True sends the GamePlayer branch below and false the AiPlayer one. On equal distance the
         // GamePlayer is chosen.
-        bool use_ai_player = false;
+        bool use_game_player = false;
         if (nearestGamePlayer == null) {
-            use_ai_player = false;
+            use_game_player = false;
         } else if (nearestAi == null) {
-            use_ai_player = true;
+            use_game_player = true;
         }else{
             Transform aiT = nearestAi.GetMainCharacterTransform ();
             Transform gpT = nearestGamePlayer.GetMainCharacterTransform ();
-            float aiDis = Mathf.Abs (Vector3.Distance (aiT.position, t2.position));
-            float gpDis = Mathf.Abs (Vector3.Distance (gpT.position, t2.position));
+            float aiDis = Mathf.Abs (Vector3.Distance (aiT.position, selfTransform.position));
+            float gpDis = Mathf.Abs (Vector3.Distance (gpT.position, selfTransform.position));
             if (aiDis < gpDis) {
-                use_ai_player = false;
+                use_game_player = false;
             } else {
-                use_ai_player = true;
+                use_game_player = true;
             }
         }
 
-        if (use_ai_player) {
+        if (use_game_player) {
             Transform gpT = nearestGamePlayer.GetMainCharacterTransform ();
-            float gpDis = Mathf.Abs (Vector3.Distance (gpT.position, t2.position));
+            float gpDis = Mathf.Abs (Vector3.Distance (gpT.position, selfTransform.position));
             if (gpDis <= PEOPLE_VERY_NEAR) {
                 //非常近
                 float gap_depend_myself = UnityEngine.Random.Range (0.25f, 0.8f);
@@ -300,7 +300,7 @@ public class Ai : MonoBehaviour {
         } else {
             //是ai
             Transform aiT = nearestAi.GetMainCharacterTransform ();
-            float aiDis = Mathf.Abs (Vector3.Distance (aiT.position, t2.position));
+            float aiDis = Mathf.Abs (Vector3.Distance (aiT.position, selfTransform.position));
             if (aiDis <= PEOPLE_VERY_NEAR) {
                 //非常近
                 int r = UnityEngine.Random.Range (1, 100);
@@ -369,8 +369,7 @@ public class Ai : MonoBehaviour {
     /// </summary>
     private void RandomAPeopoleInAll_move(){
         if (allGpList.Count > 0) {
-            int list_count = allGpList.Count;
-            int rnd_choose_gpid_index = UnityEngine.Random.Range (0, list_count);
+            int rnd_choose_gpid_index = UnityEngine.Random.Range (0, allGpList.Count);
             Transform moveTranform = null;
             if (rnd_choose_gpid_index < allGpList.Count) {
                 GamePlayer gp = allGpList [rnd_choose_gpid_index];
@@ -378,12 +377,11 @@ public class Ai : MonoBehaviour {
                 MoveTo (moveTranform);
             }
         } else {
-            int list_count = allAiList.Count;
-            int rnd_choose_gpid_index = UnityEngine.Random.Range (0, list_count);
+            int rnd_choose_gpid_index = UnityEngine.Random.Range (0, allAiList.Count);
             Transform moveTranform = null;
             if (rnd_choose_gpid_index < allAiList.Count) {
-                AiPlayer gp = allAiList [rnd_choose_gpid_index];
-                moveTranform = gp.GetMainCharacterTransform ();
+                AiPlayer ai = allAiList [rnd_choose_gpid_index];
+                moveTranform = ai.GetMainCharacterTransform ();
                 MoveTo (moveTranform);
             }
         }

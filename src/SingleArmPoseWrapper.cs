@@ -32,8 +32,7 @@ public class SingleArmPoseWrapper
 	{
 		// Mirrors across the YZ plane by negating x only, so a right anchor at (0.3, 1.2, 0) gives
 		// a left anchor at (-0.3, 1.2, 0).
-		var v = new Vector3(-rightAnchorStart.x , rightAnchorStart.y , rightAnchorStart.z);
-		return v;
+		return new Vector3(-rightAnchorStart.x , rightAnchorStart.y , rightAnchorStart.z);
 	}
 
     public SingleRightArmPoseSet GetSingleLeftArmPoseSet()
@@ -45,9 +44,9 @@ public class SingleArmPoseWrapper
         }
 
         // Returns a fresh mirrored copy, so callers never edit the stored pose set in place.
-        var pe = new SingleRightArmPoseSet();
-        pe.CopyDataAsMirror(poseSet);
-        return pe;
+        var copy = new SingleRightArmPoseSet();
+        copy.CopyDataAsMirror(poseSet);
+        return copy;
     }
 
 	public SingleRightArmPoseSet GetSingleRightArmPoseSet(bool isPw)
@@ -61,15 +60,15 @@ public class SingleArmPoseWrapper
 		// The PW variant is built from the same source data; only the returned type differs.
 		if(isPw)
 		{
-			var pe = new SingleRightArmPoseSet_PW();
-			pe.CopyData(poseSet);
-			return pe;
+			var copy = new SingleRightArmPoseSet_PW();
+			copy.CopyData(poseSet);
+			return copy;
 		}
 		else
 		{
-			var pe = new SingleRightArmPoseSet();
-			pe.CopyData(poseSet);
-			return pe;
+			var copy = new SingleRightArmPoseSet();
+			copy.CopyData(poseSet);
+			return copy;
 		}
 	}
 

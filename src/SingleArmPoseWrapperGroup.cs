@@ -25,7 +25,7 @@ public class SingleArmPoseWrapperGroup
     private static void Init_pw() {
         wrappers_pw = new List<SingleArmPoseWrapper>();
 
-        List<SingleRightArmPoseSet> poses1 = new List<SingleRightArmPoseSet>();
+        List<SingleRightArmPoseSet> poses = new List<SingleRightArmPoseSet>();
         SingleRightArmPoseSet_PW a = new SingleRightArmPoseSet_PW();
         a.shoulderAnglesStart = new Vector3(-78.252f, 0f, 0f);
         a.upperArmAnglesStart = new Vector3(-78.252f, 0f, -58.69f);
@@ -66,15 +66,15 @@ public class SingleArmPoseWrapperGroup
 
         // The PW set is stored in a list typed to the base class. GetPWPoseByCode recovers the
         // derived type with a type check.
-        poses1.Add(a as SingleRightArmPoseSet);
+        poses.Add(a);
 
         // The direction given to the wrapper should equal the pose's directionType, because
         // selection filters on the wrapper's direction rather than the pose's.
-        SingleArmPoseWrapper wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 2, 1.405547f, 0f);
+        SingleArmPoseWrapper wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 2, 1.405547f, 0f);
         wrappers_pw.Add(wrapper);
 
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         //PW动作 手放在胸前,启动动作是手臂上抬,双手在胸前
         a = new SingleRightArmPoseSet_PW();
         a.shoulderAnglesStart = new Vector3(13.237f, 0f, 0f);
@@ -112,13 +112,13 @@ public class SingleArmPoseWrapperGroup
         a.animTime = 0.28f;
         a.animTime2 = 0.42f;
         a.code = 101;
-        poses1.Add(a as SingleRightArmPoseSet);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 2, 1.830352f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 2, 1.830352f, 0f);
         wrappers_pw.Add(wrapper);
 
         //PW姿势 抬起右臂
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet_PW();
         a.shoulderAnglesStart = new Vector3(-81.772f, 0f, 0f);
         a.upperArmAnglesStart = new Vector3(-91.884f, 35.499f, -172.065f);
@@ -157,13 +157,13 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 102;
 
-        poses1.Add(a as SingleRightArmPoseSet);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 4, 0f, 0.6594802f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 4, 0f, 0.6594802f);
         wrappers_pw.Add(wrapper);
 
         //PW姿势 左臂平伸到右边
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet_PW();
         a.shoulderAnglesStart = new Vector3(8.568f, 0f, 0f);
         a.upperArmAnglesStart = new Vector3(12.225f, 0.398f, -83.858f);
@@ -202,14 +202,14 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 103;
 
-        poses1.Add(a as SingleRightArmPoseSet);
+        poses.Add(a);
         // Directions 5 to 8 are matched by distance to an anchor, so this wrapper carries a
         // position and leaves both scalar references at zero.
-        wrapper = new SingleArmPoseWrapper(new Vector3(0.382791f, 1.576962f, 0.8826786f), poses1, 7, 0f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0.382791f, 1.576962f, 0.8826786f), poses, 7, 0f, 0f);
         wrappers_pw.Add(wrapper);
 
         //PW姿势 向右摔东西
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet_PW();
         a.shoulderAnglesStart = new Vector3(0f, 0f, 0f);
         a.upperArmAnglesStart = new Vector3(0f, 0f, -86.605f);
@@ -248,9 +248,9 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 104;
 
-        poses1.Add(a as SingleRightArmPoseSet);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0.3631684f, 1.784542f, 0.8670176f), poses1, 8, 0f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0.3631684f, 1.784542f, 0.8670176f), poses, 8, 0f, 0f);
         wrappers_pw.Add(wrapper);
     }
 
@@ -269,7 +269,7 @@ public class SingleArmPoseWrapperGroup
         wrappers = new List<SingleArmPoseWrapper>();
 
         //===========================  右边胳膊向上的姿势 开始  =======================
-        List<SingleRightArmPoseSet> poses1 = new List<SingleRightArmPoseSet>();
+        List<SingleRightArmPoseSet> poses = new List<SingleRightArmPoseSet>();
 
         SingleRightArmPoseSet a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-10, 0, 0);
@@ -292,15 +292,15 @@ public class SingleArmPoseWrapperGroup
 
         // Each wrapper here holds a single pose. The lookup loops would still work if a wrapper
         // held several.
-        poses1.Add(a);
+        poses.Add(a);
 
         // Code 1 and its reverse, code 4, share the same height reference 1.513967, so either one
         // is found at the same hand height, depending on the direction requested.
-        SingleArmPoseWrapper wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 1, 1.513967f, 0f);
+        SingleArmPoseWrapper wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 1, 1.513967f, 0f);
         wrappers.Add(wrapper);
 
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(15, 0, 0);
@@ -319,13 +319,13 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 2;
 
-        poses1.Add(a);
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 1, 1.902136f, 0f);
+        poses.Add(a);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 1, 1.902136f, 0f);
         wrappers.Add(wrapper);
         //===========================  右边胳膊向上的姿势 结束  =======================
 
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(30, 0, 0);
@@ -343,12 +343,12 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(0f, -16.114f, -14.212f);
 
         a.code = 3;
-        poses1.Add(a);
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 1, 2.126565f, 0f);
+        poses.Add(a);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 1, 2.126565f, 0f);
         wrappers.Add(wrapper);
 
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         // The start of code 4 is exactly the end of code 1, and its end is the start of code 1. If
         // one of these values is edited, the paired pose must be edited to match, or the arm will
@@ -370,15 +370,15 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 4;
 
-        poses1.Add(a);
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 2, 1.513967f, 0f);
+        poses.Add(a);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 2, 1.513967f, 0f);
         wrappers.Add(wrapper);
         //===========================  右边胳膊向上的姿势 结束  =======================
 
 
 
         //===========================  右边胳膊由左上往右的姿势 开始  =======================
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         // Reverse of code 2: the start and end angles are swapped, and the height reference
         // 1.902136 is shared.
         a = new SingleRightArmPoseSet();
@@ -398,13 +398,13 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 5;
 
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 2, 1.902136f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 2, 1.902136f, 0f);
         wrappers.Add(wrapper);
 
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         // Reverse of code 3: the start and end angles are swapped, and the height reference
         // 2.126565 is shared.
@@ -425,9 +425,9 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 6;
 
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 2, 2.126565f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 2, 2.126565f, 0f);
         wrappers.Add(wrapper);
 
 
@@ -435,7 +435,7 @@ public class SingleArmPoseWrapperGroup
 
 
         //===========================  右边胳膊伸向左边往后再落下 开始  =======================
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-86.69501f, 0, 0);
@@ -453,15 +453,15 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(-12.702f, 0f, 0);
 
         a.code = 7;
-        poses1.Add(a);
+        poses.Add(a);
 
         // Direction 4 wrappers are matched on x alone, so the height reference is zero. Codes 10,
         // 11 and 12 reuse these same x references with direction 3.
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 4, 0, 0.4909174f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 4, 0, 0.4909174f);
         wrappers.Add(wrapper);
 
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-88f, 0, 0);
@@ -480,12 +480,12 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 8;
 
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 4, 0, 0.7365308f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 4, 0, 0.7365308f);
         wrappers.Add(wrapper);
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(27.634f, -10.058f, -4.703f);
@@ -504,14 +504,14 @@ public class SingleArmPoseWrapperGroup
 
         a.code = 9;
 
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 4, 0, 1.301601f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 4, 0, 1.301601f);
         wrappers.Add(wrapper);
 
 
         //反向操作
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         // Codes 10 to 12 replay codes 7 to 9 backwards, with a longer animTime of 0.28 instead of
         // 0.25. Their angles must stay equal to the swapped start and end angles of codes 7 to 9.
         a = new SingleRightArmPoseSet();
@@ -530,12 +530,12 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(-9.23f, 6.715f, -16.847f);
 
         a.code = 10;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 3, 0, 0.4909174f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 3, 0, 0.4909174f);
         wrappers.Add(wrapper);
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-76.608f, 0, 0);
@@ -553,12 +553,12 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(-6.177f, -7.712f, -18.864f);
 
         a.code = 11;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 3, 0, 0.7365308f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 3, 0, 0.7365308f);
         wrappers.Add(wrapper);
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
 
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-57.916f, 0, 0);
@@ -576,9 +576,9 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(-134.256f, 33.316f, -138.098f);
 
         a.code = 12;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses1, 3, 0, 1.301601f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0, 0, 0), poses, 3, 0, 1.301601f);
         wrappers.Add(wrapper);
 
 
@@ -592,7 +592,7 @@ public class SingleArmPoseWrapperGroup
 
         //===========================  右边胳膊平伸到左边，再平放下结束  =======================
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-39.368f, 0, 0);
         a.upperArmAnglesStart = new Vector3(-39.368f, 0, 9.858f);
@@ -609,15 +609,15 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(0, -7.406f, -15.56f);
 
         a.code = 13;
-        poses1.Add(a);
+        poses.Add(a);
 
         // Codes 13 and 14 go out in direction 5. Codes 15 and 16 bring the arm back in direction
         // 8. Each return is anchored at a different position from its outgoing pose, because it is
         // matched from where the hand ends up.
-        wrapper = new SingleArmPoseWrapper(new Vector3(1.220417f, 1.089622f, -0.1574177f), poses1, 5, 0, 0);
+        wrapper = new SingleArmPoseWrapper(new Vector3(1.220417f, 1.089622f, -0.1574177f), poses, 5, 0, 0);
         wrappers.Add(wrapper);
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-50.727f, 0, 0);
         a.upperArmAnglesStart = new Vector3(-50.727f, 0, 9.858f);
@@ -634,12 +634,12 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(1.114f, 15.618f, -28.183f);
 
         a.code = 14;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(1.097801f, 0.9588065f, -0.1574176f), poses1, 5, 0, 0);
+        wrapper = new SingleArmPoseWrapper(new Vector3(1.097801f, 0.9588065f, -0.1574176f), poses, 5, 0, 0);
         wrappers.Add(wrapper);
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         // The start angles of code 15 mirror the end angles of code 13, and its end angles mirror
         // code 13's start angles.
@@ -659,12 +659,12 @@ public class SingleArmPoseWrapperGroup
 
 
         a.code = 15;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0.3921064f, 2.161705f, 0.7392836f), poses1, 8, 0, 0);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0.3921064f, 2.161705f, 0.7392836f), poses, 8, 0, 0);
         wrappers.Add(wrapper);
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         // The start angles of code 16 mirror the end angles of code 14, and its end angles mirror
         // code 14's start angles.
@@ -683,16 +683,16 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(0f, 0f, 0f);
 
         a.code = 16;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0.2047946f, 2.0702f, 0.7231082f), poses1, 8, 0, 0);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0.2047946f, 2.0702f, 0.7231082f), poses, 8, 0, 0);
         wrappers.Add(wrapper);
 
         //===========================  右边胳膊平伸到左边，再平放下结束  =======================
 
 
         //===========================  右边胳膊类似伸懒腰 开始  =======================
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-97.34f, 0, 0);
         a.upperArmAnglesStart = new Vector3(-126.727f, 14.728f, -168.574f);
@@ -711,13 +711,13 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(0f, 63.073f, -17.513f);
 
         a.code = 17;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(1.010056f, 2.358654f, 0.1065027f), poses1, 6, 0f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(1.010056f, 2.358654f, 0.1065027f), poses, 6, 0f, 0f);
         wrappers.Add(wrapper);
 
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         a.shoulderAnglesStart = new Vector3(-97.34f, 0, 0);
         a.upperArmAnglesStart = new Vector3(-148.872f, 27.382f, -172.135f);
@@ -734,14 +734,14 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(-11.123f, 0f, 0f);
 
         a.code = 18;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(1.25175f, 2.096955f, 0.2540724f), poses1, 6, 0f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(1.25175f, 2.096955f, 0.2540724f), poses, 6, 0f, 0f);
         wrappers.Add(wrapper);
 
 
         //反向 向地上摔东西
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         // The start angles of code 19 are the end angles of code 17, so the two poses chain
         // without a jump.
@@ -760,12 +760,12 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(-12.771f, -45.956f, -11.843f);
 
         a.code = 19;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0.4367945f, 0.8586688f, 0.4584178f), poses1, 7, 0f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0.4367945f, 0.8586688f, 0.4584178f), poses, 7, 0f, 0f);
         wrappers.Add(wrapper);
 
-        poses1 = new List<SingleRightArmPoseSet>();
+        poses = new List<SingleRightArmPoseSet>();
         a = new SingleRightArmPoseSet();
         // The start angles of code 20 are the end angles of code 18.
         a.shoulderAnglesStart = new Vector3(-87.099f, 0, 0);
@@ -783,9 +783,9 @@ public class SingleArmPoseWrapperGroup
         a.lowerArmAnglesEnd = new Vector3(0f, -70.626f, 0f);
 
         a.code = 20;
-        poses1.Add(a);
+        poses.Add(a);
 
-        wrapper = new SingleArmPoseWrapper(new Vector3(0.5514193f, 0.8227172f, 0.4073358f), poses1, 7, 0f, 0f);
+        wrapper = new SingleArmPoseWrapper(new Vector3(0.5514193f, 0.8227172f, 0.4073358f), poses, 7, 0f, 0f);
         wrappers.Add(wrapper);
         //===========================  右边胳膊类似伸懒腰 结束 =======================
 
@@ -819,13 +819,13 @@ public class SingleArmPoseWrapperGroup
                 continue;
             }
 
-            foreach (SingleRightArmPoseSet pose1 in wrapper.poses)
+            foreach (SingleRightArmPoseSet candidate in wrapper.poses)
             {
                 // The type check matters: only entries that really are SingleRightArmPoseSet_PW
                 // may be cast and copied here.
-                if (pose1.code == code && pose1 is SingleRightArmPoseSet_PW)
+                if (candidate.code == code && candidate is SingleRightArmPoseSet_PW)
                 {
-                    pose = pose1 as SingleRightArmPoseSet_PW;
+                    pose = candidate as SingleRightArmPoseSet_PW;
 
                     break;
                 }
@@ -844,10 +844,10 @@ public class SingleArmPoseWrapperGroup
         }
 
         // Hand out a copy so the caller cannot change the shared catalogue entry.
-        SingleRightArmPoseSet_PW pose1_1 = new SingleRightArmPoseSet_PW();
-        pose1_1.CopyData(pose);
+        SingleRightArmPoseSet_PW copy = new SingleRightArmPoseSet_PW();
+        copy.CopyData(pose);
 
-        return pose1_1;
+        return copy;
     }
 
 
@@ -871,10 +871,10 @@ public class SingleArmPoseWrapperGroup
         }
 
         //PW动作 单独独出来，因为这个动作实在是太特殊了
-        SingleRightArmPoseSet_PW pose0 = GetPWPoseByCode(code);
-        if (pose0 != null)
+        SingleRightArmPoseSet_PW pwPose = GetPWPoseByCode(code);
+        if (pwPose != null)
         {
-            return pose0;
+            return pwPose;
         }
 
         SingleRightArmPoseSet pose = null;
@@ -886,11 +886,11 @@ public class SingleArmPoseWrapperGroup
                 continue;
             }
 
-            foreach (SingleRightArmPoseSet pose1 in wrapper.poses)
+            foreach (SingleRightArmPoseSet candidate in wrapper.poses)
             {
-                if (pose1.code == code)
+                if (candidate.code == code)
                 {
-                    pose = pose1;
+                    pose = candidate;
 
                     break;
                 }
@@ -907,21 +907,21 @@ public class SingleArmPoseWrapperGroup
             return null;
         }
 
-        SingleRightArmPoseSet pose1_1 = new SingleRightArmPoseSet();
+        SingleRightArmPoseSet copy = new SingleRightArmPoseSet();
         // The stored data is always recorded for the right arm. The left arm gets a mirrored copy,
         // and the right arm gets a plain copy.
         if (isLeft)
         {
-            pose1_1.CopyDataAsMirror(pose);
+            copy.CopyDataAsMirror(pose);
         }
         else
         {
             // A plain copy is made for the right arm so that the caller never holds the shared
             // catalogue instance.
-            pose1_1.CopyData(pose); //如果是右胳膊动就拷贝右胳膊的数据，如果是左胳膊动就拷贝右胳膊的数据
+            copy.CopyData(pose); //如果是右胳膊动就拷贝右胳膊的数据，如果是左胳膊动就拷贝右胳膊的数据
         }
 
-        return pose1_1;
+        return copy;
     }
 
     public static SingleArmPoseWrapper GetSinglePoseWrapper_PW(Vector3 hand, byte poseDirection)
@@ -957,7 +957,7 @@ public class SingleArmPoseWrapperGroup
         // -1 means no candidate has been taken yet; any real distance is 0 or more, so the first
         // matching wrapper always wins the first comparison.
         float wrapperhandDis = -1;
-        SingleArmPoseWrapper wrapper2 = null;
+        SingleArmPoseWrapper bestWrapper = null;
         // The PW path is always called with isLeft false, so for directions 5 to 8 it measures
         // against the right-arm anchor.
         List<SingleArmPoseWrapper> wrapperlist = null;
@@ -981,11 +981,11 @@ public class SingleArmPoseWrapperGroup
                 // Directions 1 and 2 compare only hand height. For direction 1 with hand.y = 1.6,
                 // the candidates 1.513967, 1.902136 and 2.126565 give differences of 0.086, 0.302
                 // and 0.527, so code 1 is chosen.
-                float a = Mathf.Abs(hand.y - wrapper.pose_horzental_y);
-                if (wrapperhandDis < 0 || a < wrapperhandDis)
+                float distance = Mathf.Abs(hand.y - wrapper.pose_horzental_y);
+                if (wrapperhandDis < 0 || distance < wrapperhandDis)
                 {
-                    wrapperhandDis = a;
-                    wrapper2 = wrapper;
+                    wrapperhandDis = distance;
+                    bestWrapper = wrapper;
                 }
             }
             else if (poseDirection == 3 || poseDirection == 4) //垂直
@@ -994,11 +994,11 @@ public class SingleArmPoseWrapperGroup
                 // same way. With hand.x = -0.7 and direction 4, the candidates 0.4909174,
                 // 0.7365308 and 1.301601 give differences of 0.209, 0.037 and 0.602, so code 8 is
                 // chosen.
-                float a = Mathf.Abs(Mathf.Abs(hand.x) - Mathf.Abs(wrapper.pose_v_x));
-                if (wrapperhandDis < 0 || a < wrapperhandDis)
+                float distance = Mathf.Abs(Mathf.Abs(hand.x) - Mathf.Abs(wrapper.pose_v_x));
+                if (wrapperhandDis < 0 || distance < wrapperhandDis)
                 {
-                    wrapperhandDis = a;
-                    wrapper2 = wrapper;
+                    wrapperhandDis = distance;
+                    bestWrapper = wrapper;
                 }
             }
             else if (poseDirection == 5 || poseDirection == 6 || poseDirection == 7 || poseDirection == 8) //超前或向后
@@ -1006,11 +1006,11 @@ public class SingleArmPoseWrapperGroup
                 // Directions 5 to 8 use the full 3D distance to the wrapper's start anchor for the
                 // chosen side.
                 Vector3 anchor = isLeft ? wrapper.GetLeftAnchorStart() : wrapper.GetRightAnchorStart();
-                float a = Mathf.Abs(Vector3.Distance(hand, anchor));
-                if (wrapperhandDis < 0 || a < wrapperhandDis)
+                float distance = Mathf.Abs(Vector3.Distance(hand, anchor));
+                if (wrapperhandDis < 0 || distance < wrapperhandDis)
                 {
-                    wrapperhandDis = a;
-                    wrapper2 = wrapper;
+                    wrapperhandDis = distance;
+                    bestWrapper = wrapper;
                 }
             }
             else
@@ -1019,7 +1019,7 @@ public class SingleArmPoseWrapperGroup
             }
         }
 
-        return wrapper2;
+        return bestWrapper;
     }
 
 

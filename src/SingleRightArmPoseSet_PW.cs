@@ -36,12 +36,12 @@ public class SingleRightArmPoseSet_PW : SingleRightArmPoseSet
     /// Copies every field of other; any field added to this class must also be copied here or
     /// copies will keep stale values.
     /// </summary>
-    public override void CopyData(SingleRightArmPoseSet otherOLD)
+    public override void CopyData(SingleRightArmPoseSet source)
     {
-        base.CopyData(otherOLD);
-        // The cast throws InvalidCastException if otherOLD is a plain SingleRightArmPoseSet, and
+        base.CopyData(source);
+        // The cast throws InvalidCastException if source is a plain SingleRightArmPoseSet, and
         // the base fields are already overwritten by then.
-        SingleRightArmPoseSet_PW other = (SingleRightArmPoseSet_PW)otherOLD;
+        SingleRightArmPoseSet_PW other = (SingleRightArmPoseSet_PW)source;
 
 
         shoulderAnglesMid = new Vector3(other.shoulderAnglesMid.x, other.shoulderAnglesMid.y, other.shoulderAnglesMid.z);
