@@ -9,9 +9,9 @@ public class ElecBlock : MonoBehaviour {
 	public bool lockParticleY;
 	public float particleY;
 	void OnTriggerEnter(Collider collision) {
-		OntE_inner(collision);
+		OnTriggerEnterInner(collision);
 	}
-	protected virtual void OntE_inner(Collider collision) {
+	protected virtual void OnTriggerEnterInner(Collider collision) {
 		if (collision == null) {
 			return;
 		}
@@ -39,8 +39,7 @@ public class ElecBlock : MonoBehaviour {
 					PlayerSetting settings = PlayerSetting.GetSettings ();
 					// effectSound is a 0–100 percentage, and AudioSource.volume expects 0–1. For
 					// example, 75 becomes 0.75.
-					float t = (float)settings.effectSound / 100.0F;
-					sound.volume = t;
+					sound.volume = (float)settings.effectSound / 100.0F;
 					sound.Play ();
 				}
 			}

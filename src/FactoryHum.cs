@@ -77,8 +77,7 @@ public class FactoryHum : MonoBehaviour {
             {
                 isHumDowning = false;
                 PlayerSetting settings = PlayerSetting.GetSettings();
-                float t = (float)settings.effectSound / 100.0F;
-                sound.volume = t;
+                sound.volume = (float)settings.effectSound / 100.0F;
                 sound.Play();
                 KillThem();
             }
@@ -292,7 +291,7 @@ public class FactoryHum : MonoBehaviour {
         // The stamper stops stopBeforeEnd seconds before the 180-second mark. For example, a value
         // of 10 sends status 9 at 170 seconds. Once that threshold is reached, status 9 is
         // re-requested every step.
-        if(timecountTotal >= (180.0f - stopBeforeEnd))
+        if(timecountTotal >= (GameManager.GAME_TURN_MAX_TIME - stopBeforeEnd))
         {
             fGroup.OnHumWantsChangeStatus(this, 9);
             timecount = 0;

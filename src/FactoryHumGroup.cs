@@ -128,7 +128,6 @@ public class FactoryHumGroup : NetworkBehaviour
         [param: In]
         set
         {
-            var str = value;
             // On a host, SyncVar hooks are not triggered by the network, so the hook is called
             // here directly. The guard stops it from recursing through this setter.
             if (NetworkServer.localClientActive && !base.syncVarHookGuard)
@@ -138,7 +137,7 @@ public class FactoryHumGroup : NetworkBehaviour
                 base.syncVarHookGuard = false;
             }
             // Dirty bit 1 marks humStatusStr. OnSerialize and OnDeserialize test the same bit.
-            base.SetSyncVar<string>(str, ref humStatusStr, 1u);
+            base.SetSyncVar<string>(value, ref humStatusStr, 1u);
         }
     }
 
@@ -149,21 +148,21 @@ public class FactoryHumGroup : NetworkBehaviour
             writer.Write(humStatusStr);
             return true;
         }
-        bool flag = false;
+        bool wroteDirtyBits = false;
         if ((base.syncVarDirtyBits & 1u) != 0u)
         {
-            if (!flag)
+            if (!wroteDirtyBits)
             {
                 writer.WritePackedUInt32(base.syncVarDirtyBits);
-                flag = true;
+                wroteDirtyBits = true;
             }
             writer.Write(humStatusStr);
         }
-        if (!flag)
+        if (!wroteDirtyBits)
         {
             writer.WritePackedUInt32(base.syncVarDirtyBits);
         }
-        return flag;
+        return wroteDirtyBits;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
@@ -173,8 +172,8 @@ public class FactoryHumGroup : NetworkBehaviour
             humStatusStr = reader.ReadString();
             return;
         }
-        int num = (int)reader.ReadPackedUInt32();
-        if ((num & 1) != 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+        if ((dirtyBits & 1) != 0)
         {
             OnHumStatusChanged(reader.ReadString());
         }

@@ -39,26 +39,25 @@ public class FistCBox : MonoBehaviour
                     // Closest point on the victim's bounds to this fist, so the particle appears
                     // on the body surface rather than at the fist's centre.
                     Vector3 contactPoint = collision.ClosestPointOnBounds(transform.position);
-                    GameObject character = Instantiate(hitCharacterParticlePrefab) as GameObject;
-                    character.transform.localPosition = contactPoint;
+                    GameObject particle = Instantiate(hitCharacterParticlePrefab) as GameObject;
+                    particle.transform.localPosition = contactPoint;
 
                     var settings = PlayerSetting.GetSettings();
                     // effectSound is on a 0–100 scale; 80 becomes volume 0.8.
-                    var effectVolume = settings.effectSound / 100f;
-                    sound.volume = effectVolume;
+                    sound.volume = settings.effectSound / 100f;
                     sound.Play();
 
                     // Sound and flash are nested under the prefab check, so a fist without a
                     // particle prefab also plays no sound and flashes nothing.
-                    var character1 = hurtable.gameObject.GetComponent<MixedCharacter>();
+                    var character = hurtable.gameObject.GetComponent<MixedCharacter>();
 
-                    if (character1 != null)
+                    if (character != null)
                     {
-                        character1.FlashingBody();
+                        character.FlashingBody();
 
-                        if (character1.emojis != null)
+                        if (character.emojis != null)
                         {
-                            character1.emojis.OnHit();
+                            character.emojis.OnHit();
                         }
                     }
 

@@ -13,17 +13,17 @@ public class KillBlock : MonoBehaviour
 
     void OnTriggerEnter(Collider collision)
     {
-        OntE_inner(collision);
+        OnTriggerEnterInner(collision);
     }
 
-    protected virtual void OntE_inner(Collider collision)
+    protected virtual void OnTriggerEnterInner(Collider collision)
     {
         if (collision == null) { return; }
-        Hurtable mf = collision.GetComponent<Hurtable>();
-        if (mf != null)
+        Hurtable hurtable = collision.GetComponent<Hurtable>();
+        if (hurtable != null)
         {
             // A damage of 99999 is meant to exceed any health, so a touch is a knockout.
-            mf.BeAttack(0, false, 99999f);
+            hurtable.BeAttack(0, false, 99999f);
         }
     }
 

@@ -17,7 +17,7 @@ public class LaserGroup : NetworkBehaviour
     /// hook UNet does not assign the field itself.
     /// </summary>
     [SyncVar(hook = "OnLaserStatusChanged")]
-    int laserStatusStr;
+    int laserStatus;
 
     public UnityEngine.GameObject shadow1;
     public UnityEngine.GameObject shadow2;
@@ -46,7 +46,7 @@ public class LaserGroup : NetworkBehaviour
 
     public void SetStatus(int s)
     {
-        this.laserStatusStr = s;
+        this.laserStatus = s;
     }
 
     public override void OnStartClient()
@@ -55,7 +55,7 @@ public class LaserGroup : NetworkBehaviour
         delay_move_parent_tc=0f;
         // Applies the current phase to a client that joins mid-round, since hooks fire only on
         // later changes.
-        OnLaserStatusChanged(this.laserStatusStr);
+        OnLaserStatusChanged(this.laserStatus);
 
     }
 
@@ -63,23 +63,23 @@ public class LaserGroup : NetworkBehaviour
     {
         base.OnStartServer();
 
-        this.laserStatusStr = 0;
+        this.laserStatus = 0;
     }
 
     void OnLaserStatusChanged(int s)
     {
-        this.laserStatusStr = s;
-        if (this.laserStatusStr == 1)
+        this.laserStatus = s;
+        if (this.laserStatus == 1)
         {
             ToJustStart();
             return;
         }
-        if (this.laserStatusStr == 2)
+        if (this.laserStatus == 2)
         {
             ToShowShadow();
             return;
         }
-        if (this.laserStatusStr == 3)
+        if (this.laserStatus == 3)
         {
             ToStartHumDown();
             return;
@@ -87,7 +87,7 @@ public class LaserGroup : NetworkBehaviour
 
         // Stopped looks the same as waiting; status 9 is never advanced again because FixedUpdate
         // only handles 1 to 3.
-        if (this.laserStatusStr == 9)
+        if (this.laserStatus == 9)
         {
             ToJustStart();
             return;
@@ -98,8 +98,7 @@ public class LaserGroup : NetworkBehaviour
     void ToStartHumDown()
     {
         PlayerSetting ps = PlayerSetting.GetSettings();
-        float volume = ps.effectSound / 100f; ;
-        sound.volume = volume;
+        sound.volume = ps.effectSound / 100f;
         sound.Play();
 
         // Only the beam phase turns on the kill blocks; the shadow phase shows the same visuals
@@ -206,24 +205,24 @@ public class LaserGroup : NetworkBehaviour
 
         // The Check methods run on every peer but return early unless on the server, so only the
         // server moves the phases along.
-        if (this.laserStatusStr < 1)
+        if (this.laserStatus < 1)
         {
             return;
         }
 
-        if (this.laserStatusStr == 1)
+        if (this.laserStatus == 1)
         {
             CheckLoop();
             return;
         }
 
-        if (this.laserStatusStr == 2)
+        if (this.laserStatus == 2)
         {
             CheckShadow();
             return;
         }
 
-        if (this.laserStatusStr == 3)
+        if (this.laserStatus == 3)
         {
             CheckHumDown();
             return;
@@ -237,10 +236,10 @@ public class LaserGroup : NetworkBehaviour
     void CheckHumDown()
     {
         if (!this.isServer) { return; }
-        if (this.laserStatusStr != 3) { return; }
+        if (this.laserStatus != 3) { return; }
         if (this.timecount >= LASYER_KEEP_TIME)
         {
-            this.laserStatusStr = 1;
+            this.laserStatus = 1;
             this.timecount = 0;
         }
     }
@@ -248,11 +247,11 @@ public class LaserGroup : NetworkBehaviour
     void CheckShadow()
     {
         if (!this.isServer) { return; }
-        if (this.laserStatusStr != 2) { return; }
+        if (this.laserStatus != 2) { return; }
         // The warning lasts 1 second before the beams go live.
         if (this.timecount >= 1.00f)
         {
-            this.laserStatusStr = 3;
+            this.laserStatus = 3;
             this.timecount = 0;
         }
     }
@@ -260,10 +259,10 @@ public class LaserGroup : NetworkBehaviour
     void CheckLoop()
     {
         if (!this.isServer) { return; }
-        if (this.laserStatusStr != 1) { return; }
+        if (this.laserStatus != 1) { return; }
         if (this.timecount >= this.activeLoopGap)
         {
-            this.laserStatusStr = 2;
+            this.laserStatus = 2;
             this.timecount = 0;
         }
     }
@@ -276,15 +275,15 @@ public class LaserGroup : NetworkBehaviour
     void CheckStartOrStop()
     {
         if (!this.isServer) { return; }
-        if (this.timecountTotal >= (180f - stopBeforeEnd))
+        if (this.timecountTotal >= (GameManager.GAME_TURN_MAX_TIME - stopBeforeEnd))
         {
-            this.laserStatusStr = 9;
+            this.laserStatus = 9;
             this.timecount = 0;
             return;
         }
-        if (this.timecountTotal >= this.startDelay && this.laserStatusStr == 0)
+        if (this.timecountTotal >= this.startDelay && this.laserStatus == 0)
         {
-            this.laserStatusStr = 1;
+            this.laserStatus = 1;
             this.timecount = 0;
             return;
         }

@@ -40,18 +40,18 @@ public class LoadingScreen : MonoBehaviour
         // fallback.
         if (DraroNor.Localization.constLocaleFile == "zhcn")
         {
-            GameObject v = (GameObject)UnityEngine.Resources.Load("Locales/" + "GUI_Loading" + "_zhcn");
-            if (v == null)
+            GameObject prefab = (GameObject)UnityEngine.Resources.Load("Locales/" + "GUI_Loading" + "_zhcn");
+            if (prefab == null)
             {
-                v = (GameObject)UnityEngine.Resources.Load("Locales/" + "GUI_Loading" + "_enus");
+                prefab = (GameObject)UnityEngine.Resources.Load("Locales/" + "GUI_Loading" + "_enus");
             }
 
-            GameObject i = (GameObject)GameObject.Instantiate(v, this.gameObject.transform);
+            GameObject.Instantiate(prefab, this.gameObject.transform);
         }
         else
         {
-            GameObject v = (GameObject)UnityEngine.Resources.Load("Locales/" + "GUI_Loading" + "_enus");
-            GameObject i = (GameObject)GameObject.Instantiate(v, this.gameObject.transform);
+            GameObject prefab = (GameObject)UnityEngine.Resources.Load("Locales/" + "GUI_Loading" + "_enus");
+            GameObject.Instantiate(prefab, this.gameObject.transform);
         }
     }
 

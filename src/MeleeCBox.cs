@@ -48,10 +48,10 @@ public class MeleeCBox : MonoBehaviour
     // 处理碰撞
     private void OnTriggerEnter(Collider collision)
     {
-        OntE_inner(collision);
+        OnTriggerEnterInner(collision);
     }
 
-    protected virtual void OntE_inner(Collider collision)
+    protected virtual void OnTriggerEnterInner(Collider collision)
     {
         if (collision == null)
         {
@@ -77,8 +77,7 @@ public class MeleeCBox : MonoBehaviour
                     sound.clip = sound_1_player;
                     PlayerSetting settings = PlayerSetting.GetSettings();
                     // The effect volume setting is on a 0 to 100 scale, e.g. 75 gives 0.75.
-                    float vol = settings.effectSound / 100f;
-                    sound.volume = vol;
+                    sound.volume = settings.effectSound / 100f;
                     sound.Play();
 
                     MixedCharacter character = collision.gameObject.GetComponent<MixedCharacter>();
@@ -111,8 +110,7 @@ public class MeleeCBox : MonoBehaviour
             item.timeCount = 0.8f;
 
             PlayerSetting settings = PlayerSetting.GetSettings();
-            float vol = settings.effectSound / 100f;
-            sound.volume = vol;
+            sound.volume = settings.effectSound / 100f;
             // The sound depends on whether the other weapon is metal, not this one.
             if (item.isMetal)
             {

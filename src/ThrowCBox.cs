@@ -7,7 +7,7 @@ using UnityEngine;
 public class ThrowCBox : MeleeCBox
 {
     public Rigidbody rig;
-    override protected void OntE_inner(Collider collision)
+    override protected void OnTriggerEnterInner(Collider collision)
     {
         if (collision == null)
         {
@@ -18,7 +18,7 @@ public class ThrowCBox : MeleeCBox
         {
             return;
         }
-        DraroNor.Core.Hurtable ch = (DraroNor.Core.Hurtable)collision.GetComponent<DraroNor.Core.Hurtable>();
+        DraroNor.Core.Hurtable ch = collision.GetComponent<DraroNor.Core.Hurtable>();
         if (ch != null)
         {
             // A speed under 3 units per second counts as resting, so a weapon lying on the ground

@@ -6,9 +6,8 @@ namespace VolumetricLines.Utils
     {
         public static float GetGlobalUniformScaleForLineWidth(this Transform trans)
         {
-            var localToGlobalScaleForWidth = trans.lossyScale;
             // Averages the three world scale axes, e.g. (1, 2, 3) gives 2.
-            return (localToGlobalScaleForWidth.x + trans.lossyScale.y + trans.lossyScale.z) / 3.0f;
+            return (trans.lossyScale.x + trans.lossyScale.y + trans.lossyScale.z) / 3.0f;
         }
     }
 }
