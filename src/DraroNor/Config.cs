@@ -142,8 +142,7 @@ namespace DraroNor
 
         public SceneConfig GetTutorialsSceneConfig(){
             // A new object is built on every call, so two results are never the same reference.
-            SceneConfig ret = new SceneConfig (200, "Scenes/SceneTutorials");
-            return ret;
+            return new SceneConfig (200, "Scenes/SceneTutorials");
         }
 
         /// <summary>

@@ -23,11 +23,9 @@ public class FlashObj : MonoBehaviour{
 	void Start()
 	{
         MeshRenderer mr = GetComponent<MeshRenderer>();
-        Material material = mr.sharedMaterial;
         // The shared material is cloned so tint changes affect only this renderer and not every
         // object using that material.
-        Material material2 = new Material(material);
-        mr.material = material2;
+        mr.material = new Material(mr.sharedMaterial);
         // cMaxInt is in the 0–255 range. For example, 128 becomes about 0.502.
         cMax = (float)cMaxInt / 255.0f;
         c = new Color(0.0f, 0.0f, 0.0f, 1.0f);

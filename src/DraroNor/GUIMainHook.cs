@@ -219,8 +219,7 @@ namespace DraroNor
 
 			ignoreAll = true;
 
-			string targetGameServer = lanServerList.currentSelectedServerAddress;
-			mainListener.OnMenuLANServer_Join(targetGameServer);
+			mainListener.OnMenuLANServer_Join(lanServerList.currentSelectedServerAddress);
 		}
 
 		public void OnMenuInviteFriendsOnSteam()

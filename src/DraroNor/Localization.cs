@@ -82,8 +82,7 @@ namespace DraroNor
             if (s == null)
                 return key;
 
-            s = System.Text.RegularExpressions.Regex.Replace(s, @"\\n", "\n");
-            return s;
+            return System.Text.RegularExpressions.Regex.Replace(s, @"\\n", "\n");
         }
 
         /// <summary>

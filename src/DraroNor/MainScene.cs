@@ -54,10 +54,8 @@ namespace DraroNor
             discovery.listener = this;
 
             PlayerSetting settings = PlayerSetting.GetSettings();
-            float effectVolumn = settings.effectSound / 100.0f;
-            menuClickSound.volume = effectVolumn;
-            float bgmVolumn = settings.musicSound / 100.0f;
-            bgmSound.volume = bgmVolumn;
+            menuClickSound.volume = settings.effectSound / 100.0f;
+            bgmSound.volume = settings.musicSound / 100.0f;
 
             bgmSound.Play();
         }
@@ -189,10 +187,8 @@ namespace DraroNor
         public void OnMenuOptionsUpdate()
         {
             PlayerSetting settings = PlayerSetting.GetSettings();
-            float effectVolumn = settings.effectSound / 100.0f;
-            menuClickSound.volume = effectVolumn;
-            float bgmVolumn = settings.musicSound / 100.0f;
-            bgmSound.volume = bgmVolumn;
+            menuClickSound.volume = settings.effectSound / 100.0f;
+            bgmSound.volume = settings.musicSound / 100.0f;
 
             OutlineCamera outlineCamera = Camera.main.GetComponent<OutlineCamera>();
             outlineCamera.EnableOutlines(settings.outline);

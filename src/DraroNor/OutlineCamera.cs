@@ -18,12 +18,12 @@ namespace DraroNor
             }
             for (int i = 0; i < outlines.Length; i++)
             {
-                OutlineImageEffect go = outlines[i];
-                if (go == null)
+                OutlineImageEffect outline = outlines[i];
+                if (outline == null)
                 {
                     continue;
                 }
-                go.enabled = enable;
+                outline.enabled = enable;
             }
         }
     }

@@ -25,10 +25,9 @@ namespace DraroNor
         // Use this for initialization
         void Start()
         {
-            Material px = mrHead.sharedMaterial;
             // One shared copy, so the four renderers tint together without changing the source
             // material.
-            Material m = new Material(px);
+            Material m = new Material(mrHead.sharedMaterial);
 
 
             mrHead.material = m;

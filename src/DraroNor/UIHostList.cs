@@ -60,8 +60,7 @@ namespace DraroNor
 
             for (int i = 0; i < gameObjectsToRemoved.Count; i++)
             {
-                GameObject go = gameObjectsToRemoved[i];
-                Destroy(go);
+                Destroy(gameObjectsToRemoved[i]);
             }
             gameObjectsToRemoved.Clear();
             gameObjectsToRemoved = null;
@@ -99,10 +98,9 @@ namespace DraroNor
                 gameEntryPlaceHolder = null;
             }
 
-            int child_Count = layout.transform.childCount;
             // Instantiate is immediate but Destroy is deferred, so a shrink is usually seen and
             // resized one step later.
-            if (original_ChildCount != child_Count)
+            if (original_ChildCount != layout.transform.childCount)
             {
                 MyResize();
             }

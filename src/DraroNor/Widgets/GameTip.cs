@@ -19,8 +19,7 @@ namespace DraroNor.Widgets
                 // tipCount. For example, tipCount 5 gives a tip from 1 to 5.
                 int tipnum = UnityEngine.Random.Range(1, (c.tipCount + 1));
 
-                string t = Localization.GetTip(tipnum);
-                tip.text = t;
+                tip.text = Localization.GetTip(tipnum);
             }
         }
     }

@@ -55,17 +55,17 @@ namespace DraroNor.Widgets
 			// The fill is drawn at no less than min, but the x offset uses the raw rate. For
 			// example, with initX 0, width 200 and rate 0.25, n is -150.
 			float n = this.initX - (this.initWidth * (1f - rate));
-			float n2 = System.Convert.ToSingle(Math.Round((double)n));
+			float rounded = System.Convert.ToSingle(Math.Round((double)n));
 			// Fractional positions round away from the right; for example, -150.4 rounds to -150,
 			// which is higher than n, so n becomes -150. For -150.6, the rounded -151 is lower
 			// than n, so n becomes -152.
-			if (n2 < n)
+			if (rounded < n)
 			{
-				n = n2 - 1f;
+				n = rounded - 1f;
 			}
 			else
 			{
-				n = n2;
+				n = rounded;
 			}
 			this.progress.rectTransform.anchoredPosition = new Vector2 (n, this.progress.rectTransform.anchoredPosition.y);
 
